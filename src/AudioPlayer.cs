@@ -103,7 +103,7 @@ public class AudioPlayer : SingletonA<AudioPlayer>
         audioSource.Play();
     }
 
-    internal float fEffectVolume;
+    internal float fEffectVolume = 1f;
     internal float fBGMVolume;
     /// <summary>
     /// 사운드 이름으로 사운드를 찾아 재생시키는 함수

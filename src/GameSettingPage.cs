@@ -1,5 +1,3 @@
-using AT;
-using AT.U13;
 using System;
 using System.Collections;
 using System.Diagnostics;
@@ -221,7 +219,7 @@ public class GameSettingPage : Singleton<GameSettingPage>
         imageRegs.color = color;
         color.a = 0.3f;
 
-        bool registration = AT.SingletonA<AT.U13.ATSConfig>.Instance.GetValueBool("registration");
+        bool registration = SingletonA<ATSConfig>.Instance.GetValueBool("registration");
 
         if (registration)
             textReg.text = unRegisterText;
@@ -1095,7 +1093,7 @@ public class GameSettingPage : Singleton<GameSettingPage>
             case BTNStatus.USB_UPDATE: USBUpdateCheck(); break;
             case BTNStatus.PRODUCT_REGI:
                 {
-                    if (!AT.SingletonA<AT.U13.ATSConfig>.Instance.GetValueBool("registration"))
+                    if (!SingletonA<ATSConfig>.Instance.GetValueBool("registration"))
                     {
                         Singleton<LauncherUISettingPage>.Instance.SetProc((int)LauncherUISettingPage.PROC.PRODUCT_CHECK);
                         // This page hides itself while the product check page runs.

@@ -1322,7 +1322,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
         return new Color32(byte_R, byte_G, byte_B, byte_A);
     }
     
-    public void PackageCheck(bool start, string txt)
+    public void PackageCheck(bool start, string txt = null)
     {
         // bIsCheckRun drives the overlay loop. Passing false lets the running loop hide the
         // overlay. The overlay is hidden directly only if no loop was ever started.
@@ -1353,7 +1353,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
     /// The state change is delayed by 3s. Each call restarts the timer, so only the last call
     /// within that window takes effect.
     /// </summary>
-    public void DelayPackageCheck(bool v, string p)
+    public void DelayPackageCheck(bool v, string p = null)
     {
         if (coCheckTimer != null)
         {

@@ -8,6 +8,18 @@ using TMPro;
 /// </summary>
 public class LauncherUISettingPage : Singleton<LauncherUISettingPage>
 {
+    /// <summary>
+    /// Values for SetProc, read back by LauncherMainScript's SETTING branch: 1 back to the command
+    /// post, 3 sensor check, 11 product registration, 13 content (package) manager.
+    /// </summary>
+    public enum PROC
+    {
+        CONTENT_DISPLAY = 1,
+        INCH = 3,
+        PRODUCT_CHECK = 11,
+        CONTENT_LIST = 13
+    }
+
     private GameObject _objSettingPanel;
     private int m_nRet = 0;
     private GameObject[] _objSelects;

@@ -305,7 +305,7 @@ public class LauncherUIUpdatePage : Singleton<LauncherUIUpdatePage>
         }
     }
 
-    public void InstallPackageItem(string name, string package, bool complete, bool install)
+    public void InstallPackageItem(string name, string package, bool complete, bool install = false)
     {
         if (install)
         {

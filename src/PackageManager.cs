@@ -1267,11 +1267,11 @@ public class PackageManager : Singleton<PackageManager>
                         name = string.Format("{0} NET", name);
                     }
                     RemoveIcon(name);
-                    RemoveItem items = new RemoveItem{
+                    RemoveItem removeItem = new RemoveItem{
                         name = name,
                         package = package
                     };
-                    removeApks.Enqueue(items);
+                    removeApks.Enqueue(removeItem);
 
                 }
             }
@@ -4384,8 +4384,8 @@ public class PackageManager : Singleton<PackageManager>
         {
             Singleton<LauncherUINoticePage>.Instance.SetLastState(LauncherMainScript.eGAME_STATE);
             Singleton<LauncherUINoticePage>.Instance.ErrorMessage(
-            shortcut : 4,
-            errormessage : "USB not recognized. Please reconnect the USB.\r\n\r\n\r\nUSB가 인식되지 않았습니다. USB를 다시 연결해주세요."
+            i : 4,
+            text : "USB not recognized. Please reconnect the USB.\r\n\r\n\r\nUSB가 인식되지 않았습니다. USB를 다시 연결해주세요."
             );
             GameSettingPage.Instance.bIsUpdateCheck = false;
         }
@@ -4401,8 +4401,8 @@ public class PackageManager : Singleton<PackageManager>
             {
                 Singleton<LauncherUINoticePage>.Instance.SetLastState(LauncherMainScript.eGAME_STATE);
                 Singleton<LauncherUINoticePage>.Instance.ErrorMessage(
-                shortcut : 4,
-                errormessage : "There are no update files. Please check the file.\r\n\r\n\r\n업데이트 파일이 없습니다. 파일을 확인해주세요."
+                i : 4,
+                text : "There are no update files. Please check the file.\r\n\r\n\r\n업데이트 파일이 없습니다. 파일을 확인해주세요."
                 );
                 GameSettingPage.Instance.bIsUpdateCheck = false;
             }

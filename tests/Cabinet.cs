@@ -1,0 +1,54 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+// Runs a program with the README's start command (./run.sh) in a fresh run folder and gives
+// back what it printed: the screens, the sounds, the stand-ins' lines.
+public class Cabinet
+{
+    public static readonly string Root = FindRoot();
+    public readonly string RunDir = Path.Combine(Path.GetTempPath(), "cabinet-" + Guid.NewGuid().ToString("N"));
+    public string Output = "";
+
+    static string FindRoot()
+    {
+        string dir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "run.sh")))
+            dir = Path.GetDirectoryName(dir);
+        return dir;
+    }
+
+    public string Run(string program, string commands)
+    {
+        Directory.CreateDirectory(RunDir);
+        string file = Path.Combine(RunDir, "commands.txt");
+        File.WriteAllText(file, commands);
+        var psi = new ProcessStartInfo("sh", $"\"{Path.Combine(Root, "run.sh")}\" {program} \"{file}\"")
+        {
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            RedirectStandardInput = true,
+            UseShellExecute = false,
+        };
+        psi.EnvironmentVariables["RUN_DIR"] = RunDir;
+        using (var p = Process.Start(psi))
+        {
+            p.StandardInput.Close();
+            var err = p.StandardError.ReadToEndAsync();
+            Output = p.StandardOutput.ReadToEnd();
+            if (!p.WaitForExit(120000)) p.Kill();
+            Output += err.Result;
+        }
+        return Output;
+    }
+
+    // the screens printed by `show`, in order
+    public string[] Screens => Regex.Matches(Output, @"== screen [^\n]*\n(.*?)\n==\n", RegexOptions.Singleline)
+        .Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+
+    public string[] Sounds => Regex.Matches(Output, @"\[sound\] (\S+)").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+
+    public string ReadFile(string path) => File.ReadAllText(Path.Combine(RunDir, path));
+}
