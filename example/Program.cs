@@ -13,8 +13,10 @@ static class Program
         switch (program)
         {
             case "target": TargetScene.Build(); break;
+            case "game": GameScene.Build(); break;
+            case "launcher": LauncherScene.Build(); break;
             default:
-                Console.Error.WriteLine("usage: Example.exe target [commands-file]");
+                Console.Error.WriteLine("usage: Example.exe target|game|launcher [commands-file]");
                 return 2;
         }
         using (TextReader input = args.Length > 1 ? new StreamReader(args[1]) : Console.In)

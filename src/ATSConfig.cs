@@ -228,7 +228,7 @@ public class ATSConfig : SingletonA<ATSConfig>
         {
             bool flag = false;
 
-            string basePackageName = basePackageArray[i].ToString();
+            string basePackageName = basePackageArray[i]["name"].ToString();
 
             for (int j = packageNames.Length - 1; j >= 0; j--)
             {

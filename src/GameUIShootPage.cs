@@ -251,7 +251,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
 		for ( int i = tfBulletList.childCount - 1; i >= 0; i-- )
 		{
-			if ( tfBulletList.childCount - 1 > 0 )
+			if ( tfBulletList.childCount > 0 )
 			{
 				if ( tfBulletList.GetChild(i).GetComponentInChildren<PrefabBulletAnim>() )
 				{
@@ -987,7 +987,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
 		yield return new WaitForEndOfFrame();
 
-		SingletonA<AudioPlayer>.Instance.Play("Game", "Reloade");
+		SingletonA<AudioPlayer>.Instance.Play("Game", "Reload");
 		goLineMask.SetActive(true);
 		animLineMask.Play("PressButtonMask_blue", -1, 0);
 

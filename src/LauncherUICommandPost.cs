@@ -917,7 +917,6 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
                     nSelectItemIndex = packages.Count - 1;
 
                     NextItem(false);
-                    m_goPackageRoot.transform.localPosition += vector3Move * nSelectItemIndex;
                     ShowUpDownArrowButton();
                 }
                 else
@@ -1198,8 +1197,8 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 
     private void OnChangeMenu(bool left)
     {
-        // ChangeTab is started once with the raw index, which may be -1 or 3. That is dropped or
-        // ignored, and the corrected index is then started again, so a sort runs twice.
+        // On the left, ChangeTab is started once with the raw index, which may be -1 and is then
+        // ignored, and again with the corrected index, so a sort may run twice.
         if (left)
         {
             nSelectTabIndex--;
@@ -1220,7 +1219,6 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
         nSelectIndex = 1;
         SelectSetting(false);
         selectAnnouncement.SetActive(false);
-        StartCoroutine(ChangeTab(nSelectTabIndex));
         if (nSelectTabIndex > 2)
         {
             nSelectTabIndex = 0;

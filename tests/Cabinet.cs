@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,8 @@ public class Cabinet
     public static readonly string Root = FindRoot();
     public readonly string RunDir = Path.Combine(Path.GetTempPath(), "cabinet-" + Guid.NewGuid().ToString("N"));
     public string Output = "";
+    // settings (environment) for the run, e.g. UNITY_WEB_HOST
+    public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
 
     static string FindRoot()
     {
@@ -33,6 +36,8 @@ public class Cabinet
             UseShellExecute = false,
         };
         psi.EnvironmentVariables["RUN_DIR"] = RunDir;
+        foreach (var e in Env)
+            psi.EnvironmentVariables[e.Key] = e.Value;
         using (var p = Process.Start(psi))
         {
             p.StandardInput.Close();
@@ -51,4 +56,13 @@ public class Cabinet
     public string[] Sounds => Regex.Matches(Output, @"\[sound\] (\S+)").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
 
     public string ReadFile(string path) => File.ReadAllText(Path.Combine(RunDir, path));
+
+    // a file the run folder holds before the start (path relative to it)
+    public string WriteFile(string path, string text)
+    {
+        string file = Path.Combine(RunDir, path);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, text);
+        return file;
+    }
 }

@@ -216,6 +216,8 @@ namespace UnityEngine
                     case UI.Image im when !Object.IsNull(im.sprite): sb.Append(" [").Append(im.sprite.name).Append(']'); break;
                     case UI.RawImage ri when !Object.IsNull(ri.texture): sb.Append(" [").Append(ri.texture.name).Append(']'); break;
                 }
+                // a filled image (a progress line or bar) shows that much of itself
+                if (g is UI.Image fi && fi.type == UI.Image.Type.Filled) sb.Append(" (fill ").Append(fi.fillAmount.ToString("0.00", Inv)).Append(')');
                 Color c = g.color;
                 if (c.r < 1f || c.g < 1f || c.b < 1f) sb.Append(" {").Append(ColorName(c)).Append('}');
                 float a = c.a * alpha * g.m_crossAlpha;
