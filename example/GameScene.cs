@@ -110,7 +110,6 @@ static class GameScene
         Scene.Make("P2Text", goPress.transform, 0, 30, 900, 100).GetComponent<Text>().text = "PLAYER 2 (BLUE): PRESS A BUTTON";
         GameObject goLine = Scene.Make("Line Mask", goPress.transform, 0, -60, 900, 20);
         Scene.Picture(goLine, "Image/Game/PRESS_LINE", false);
-        goLine.GetComponent<Animator>();
 
         // HIT / MISS / LOSS floating text, hidden until a shot
         GameObject goHit = Scene.Make("HIT", goShoot.transform, 0, 0, 300, 100);
@@ -163,7 +162,7 @@ static class GameScene
         GameObject goResult = Scene.Make("GameResult", goPanel.transform, 0, 0, 1080, 1920);
         Scene.Picture(goResult, "Image/Game/RESULT_BG", false);
         GameObject goPage = Scene.Make("ResultPage", goResult.transform, 0, 0, 1080, 1920);
-        Scene.Picture(Scene.Make("ResultEffect", goPage.transform, 0, 300, 700, 700), null, false).gameObject.GetComponent<Animator>();
+        Scene.Picture(Scene.Make("ResultEffect", goPage.transform, 0, 300, 700, 700), null, false);
         Scene.Picture(Scene.Make("ResultWinnerImg", goPage.transform, 0, 300, 500, 500), null, false);
         Scene.Picture(Scene.Make("ResultScreenShoot", goPage.transform, 0, -300, 480, 480), null, false);
         Scene.Make("PlayTime", goPage.transform, 0, -80, 400, 80).GetComponent<Text>();
