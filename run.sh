@@ -18,8 +18,11 @@ mkdir -p "$RUN_DIR/C:/FentaDor/Fentador/Launcher/Output" "$RUN_DIR/C:/FentaDor/F
 # Windows ignores case; the code spells the product's folder several ways.
 [ -e "$RUN_DIR/C:/Fentador" ] || ln -s FentaDor "$RUN_DIR/C:/Fentador"
 [ -e "$RUN_DIR/C:/FentaDor/FentaDor" ] || ln -s Fentador "$RUN_DIR/C:/FentaDor/FentaDor"
-# an installed cabinet: the launcher's output marks a serial (sensor board) cabinet
+# an installed cabinet: the launcher's output marks a serial (sensor board) cabinet, and the
+# contents it leaves the factory with (base contents and a network pair) fill an empty Games folder
 touch "$RUN_DIR/C:/FentaDor/Fentador/Launcher/Output/serial.txt"
+GAMES="$RUN_DIR/C:/FentaDor/Fentador/Games"
+[ -n "$(ls -A "$GAMES")" ] || python3 "$ROOT/stubs/server/server.py" --install "$GAMES" ZEROING TARGET TRAINING2M TRAINING2S
 
 export MONO_IOMAP=all
 export LD_PRELOAD="$ROOT/stubs/board/ptyshim.so"

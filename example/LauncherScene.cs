@@ -297,7 +297,11 @@ static class LauncherScene
         Set(page, "imageSliders", bars);
         Set(page, "m_goShotPoint", Pic("Shot Point Image", p, 0, 330, 32, 32, "Image/Setting/Shot_Point"));
 
-        // screen size (type): one toggle each, in the order GameSettingPage maps to types
+        // screen size (type): one toggle each, in the order GameSettingPage maps to types; they are
+        // UI toggles, clicked with the mouse through the scene's event system (only mouse events)
+        GameObject events = new GameObject("EventSystem");
+        events.AddComponent<UnityEngine.EventSystems.EventSystem>();
+        events.AddComponent<OnlyMouseInputModule>();
         Txt("Screen Size Text", p, 0, -150, 1000, 60, "SCREEN SIZE");
         string[] sizes = { "20\"", "24\"", "32\"", "50\"", "27\"", "32\" II" };
         GameObject group = Scene.Make("Screen Size Toggles", p, 0, -240, 1000, 100);
@@ -307,6 +311,7 @@ static class LauncherScene
         for (int i = 0; i < 6; i++)
         {
             GameObject t = Scene.Make("Size Toggle " + i, group.transform, -400 + 160 * i, 0, 150, 90);
+            Scene.Picture(t, "Image/Setting/Size_Button");
             toggles[i] = t.GetComponent<Toggle>();
             toggles[i].graphic = Pic("Check Image", t.transform, 0, 0, 150, 90, "Image/Setting/Size_Check").GetComponent<Image>();
             toggles[i].graphic.enabled = false;

@@ -753,8 +753,8 @@ public class GameSettingPage : Singleton<GameSettingPage>
         yield return StartCoroutine(Singleton<LauncherUIProductPage>.Instance.RunUnregistration());
         CheckRegistration();
 
-        string file1 = @"C:\GunPower\GunPower\Launcher\Output\ats.bin";
-        string file2 = @"C:\GunPower\GunPower\Launcher\Output\package.bin";
+        string file1 = @"C:\FentaDor\Fentador\Launcher\Output\ats.bin";
+        string file2 = @"C:\FentaDor\Fentador\Launcher\Output\package.bin";
         // The local registration and package files are removed only after the server-side
         // unregistration has finished.
         if (System.IO.File.Exists(file1))

@@ -425,6 +425,7 @@ public class LauncherMainScript : MonoBehaviour
 		SingletonA<AudioPlayer>.Instance.SetBGMVolume((float)SingletonA<Config>.Instance.GetValueInt("bgmvolume") * 0.01f);
 		eGAME_STATE = GAME_STATE.PORTOPEN;
 		Singleton<LauncherUIBootPage>.Instance.SetCallbackJsonData();
+		Singleton<LauncherUIProductPage>.Instance.SetCallbackKeyRecv();
 		StartCoroutine(CoProc());
 		StartCoroutine(FullScreenCheck());
 		Singleton<PackageManager>.Instance.CheckFileNotDown();

@@ -313,6 +313,8 @@ public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
         nSelectType = 0;
         checkCount = 0;
         SetActive(true);
+        m_goProductLoginPanel.SetActive(true);
+        m_goProductResultPanel.SetActive(false);
         bIsSKeyChange = false;
         nGroupIndex = 1;
         nSelectType = 0;
@@ -1370,7 +1372,7 @@ public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
     private IEnumerator CoLoopLoginCheck()
     {
         yield return null;
-        checkLoop = false;
+        checkLoop = true;
         WaitForSeconds waitForSeconds = new WaitForSeconds(15f);
         WaitForSeconds waitForSeconds2 = new WaitForSeconds(1f);
         if (MHSerialMsgSensor.nDevVer > 0 && MHSerialMsgSensor.nDevVer < 424)
@@ -1571,7 +1573,7 @@ public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
             if (0 != m_listRecvKey.Count)
             {
                 string temp = m_listRecvKey.Dequeue();
-                serialKey = temp;
+                serialKey = strKey = temp;
                 CheckKey(temp);
             }
         }

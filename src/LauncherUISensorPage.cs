@@ -406,7 +406,7 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
 
         // The binary digits are read as a decimal number only so that D4 can pad them with leading
         // zeros to four characters.
-        int c = int.Parse(bin);
+        int c = int.Parse("0" + bin);
         string hitResult = string.Format("{0:D4}", c);
         listHitResult.Add(hitResult);
         SingletonA<AudioPlayer>.Instance.Play("Etc", "Hit", false);
@@ -430,7 +430,7 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
         }
         else
         {
-            shotCountText.text = string.Format("{0}rd shot", hitCount + 1);
+            shotCountText.text = string.Format(hitCount == 2 ? "{0}rd shot" : "{0}th shot", hitCount + 1);
         }
 
         shotImages[hitCount].color = hitColor;

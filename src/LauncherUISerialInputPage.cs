@@ -250,7 +250,7 @@ public class LauncherUISerialInputPage : Singleton<LauncherUISerialInputPage>
     {
         bIsChecking = true;
         m_txtInfo.text = strCheckMessage;
-        MHFileManager.strUserInputSerialNumber = strSerial;
+        MHFileManager.SetUserInputSerialNumber(strSerial);
 
         yield return StartCoroutine(Singleton<LauncherUIProductPage>.Instance.GetSerialKey());
 

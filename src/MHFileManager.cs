@@ -13,8 +13,8 @@ public static class MHFileManager
     // 파일이 있을 때만 (탐색기 등 다른 창 정리)
     public static bool CreateFile = false;
 
-    // 시리얼 입력 화면에서 사용자가 입력한 시리얼 번호
-    public static string strUserInputSerialNumber = "";
+    // 시리얼 입력 화면에서 사용자가 입력한 시리얼 번호. 다시 켜도 남도록 파일에 둔다.
+    const string USER_SERIAL_PATH = DOCUMENTS_PATH + "Output/userserial.txt";
 
     static string Normalize(string path)
     {
@@ -89,8 +89,16 @@ public static class MHFileManager
         }
     }
 
+    public static void SetUserInputSerialNumber(string strSerial)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(USER_SERIAL_PATH));
+        File.WriteAllText(USER_SERIAL_PATH, strSerial);
+    }
+
+    // 입력한 적이 없으면 null
     public static string GetUserInputSerialNumber()
     {
-        return strUserInputSerialNumber;
+        string strSerial = File.Exists(USER_SERIAL_PATH) ? File.ReadAllText(USER_SERIAL_PATH).Trim() : "";
+        return strSerial.Length > 0 ? strSerial : null;
     }
 }

@@ -1732,7 +1732,7 @@ public class PackageManager : Singleton<PackageManager>
         if(!Singleton<LauncherUIUpdatePage>.Instance.firstUpdateCheck)
         {
             Singleton<LauncherUIUpdatePage>.Instance.firstUpdateCheck = true;
-            Singleton<LauncherUIUpdatePage>.Instance.totalDownloadCount = apkList.Count;
+            Singleton<LauncherUIUpdatePage>.Instance.totalDownloadCount = (apkList == null ? 0 : apkList.Count) + 1;
             Singleton<LauncherUIUpdatePage>.Instance.UpdateDonwloadCount(downloadCount);
         }
         
@@ -2047,7 +2047,7 @@ public class PackageManager : Singleton<PackageManager>
                 AddCheckPackage(strInstallPackageName);
                 Singleton<LauncherUIUpdatePage>.Instance.SetText(null,2);
                 // 아이콘 지우기만
-                if(iconList.Count > 0)
+                if(iconList != null && iconList.Count > 0)
                 {
                     string n = iconList.Dequeue();
                     RemoveIcon(n);
@@ -2070,7 +2070,7 @@ public class PackageManager : Singleton<PackageManager>
 
             yield return new WaitForSeconds(5f);
 
-            if(apkList.Count > 0){
+            if(apkList != null && apkList.Count > 0){
                 if(!_bIsFactoryReset){
                     Singleton<LauncherUIUpdatePage>.Instance.UpdateDonwloadCount(downloadCount);
                     StartCoroutine(GetApkRequest(apkList.Dequeue()));
@@ -2096,7 +2096,7 @@ public class PackageManager : Singleton<PackageManager>
             if(!_bIsFactoryReset)
             {
                 Singleton<LauncherUIUpdatePage>.Instance.SetText(null,2);
-                if(iconList.Count > 0)
+                if(iconList != null && iconList.Count > 0)
                 {
                     string n = iconList.Dequeue();
                     RemoveIcon(n);
@@ -2119,7 +2119,7 @@ public class PackageManager : Singleton<PackageManager>
 
             yield return new WaitForSeconds(5f);
 
-            if(apkList.Count > 0){
+            if(apkList != null && apkList.Count > 0){
                 if(!_bIsFactoryReset){
                     StartCoroutine(GetApkRequest(apkList.Dequeue()));
                 }else{
@@ -2445,6 +2445,7 @@ public class PackageManager : Singleton<PackageManager>
             else {
                 uwr.downloadHandler.Dispose();
                 uwr.Dispose();
+                Singleton<LauncherUIUpdatePage>.Instance.SetTextDownloadPercent(1f);
                 Singleton<LauncherUIUpdatePage>.Instance.SetText(1);
             }
         }   
@@ -3382,9 +3383,9 @@ public class PackageManager : Singleton<PackageManager>
         }
         yield return null;
         yield return null;
-        OnGetDeviceInstallData();
-        yield return null;
         yield return StartCoroutine(GetGameNames());
+        yield return null;
+        OnGetDeviceInstallData();
         
         while(true)     // 패키지 리스트를 받아줌.
         {

@@ -93,7 +93,7 @@ public class LauncherTests
         Assert.Contains("CommandPostUIPanel", s[3]);
         Assert.DoesNotContain("Setting Panel", s[3]);
         Assert.Contains("On [Tab_On]", s[4]);
-        Assert.Contains("Select Image [Item_Select] @540,545", s[4]);
+        Assert.Contains("Select Image [Item_Select] @540,875", s[4]);   // 4th row: AIMING + the 3 factory rows
         Assert.Contains("[shutdown] /s /t 0", c.Output);
         Assert.DoesNotContain("not reached", c.Output);
     }
@@ -113,9 +113,9 @@ public class LauncherTests
     public void Focus_lost_turns_the_board_off_and_clicks_and_regained_closes_the_master_slave_page()
     {
         var c = Offline();
-        Installed(c, "TRAINING II(MASTER)", "TRAINING II(SLAVE)");
-        c.Run("launcher", "wait 17\nboard key S\nwait 1.5\nkey DownArrow\nkey Return\nwait 0.5\nshow\nfocus off\nboard key D\nwait 0.5\nshow\n" +
-                          "focus on\nwait 0.2\nshow\nboard key D\nshow\nquit\n");
+        // the factory's contents: TARGET, TRAINING II(MASTER) (its SLAVE hidden), ZEROING
+        c.Run("launcher", "wait 17\nboard key S\nwait 1.5\nkey DownArrow\nkey DownArrow\nkey Return\nwait 0.5\nshow\nfocus off\nboard key D\nwait 0.5\nshow\n" +
+                          "focus on\nwait 0.2\nshow\nboard key D\nboard key D\nshow\nquit\n");
         var s = c.Screens;
         Assert.Contains("Mater Image [TRAINING II(MASTER) NET]", s[0]);
         Assert.Contains("[user32] mouse_event(0x8002, 0, 0, 0, 0)", c.Output);

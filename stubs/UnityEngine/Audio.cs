@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (headless): audio (playing prints "[sound] <clip> (volume v)", the
-// speaker's stand-in) and animation (Animator records its state; host-wired events fire on time).
+// speaker's stand-in; a playing sound's volume change prints "[sound] <clip> (volume now v)") and
+// animation (Animator records its state; host-wired events fire on time).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,7 +38,18 @@ namespace UnityEngine
         [NonSerialized] bool m_playing, m_looping, m_paused;
         [NonSerialized] double m_start, m_end;   // game times the current sound started / stops (unless looping)
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
+        float m_volume = 1f;
+        // a change heard at once: the volume of a sound that is playing
+        public float volume
+        {
+            get => m_volume;
+            set
+            {
+                bool heard = isPlaying && value != m_volume && !Object.IsNull(clip);
+                m_volume = value;
+                if (heard) Player.Output.WriteLine("[sound] " + clip.name + " (volume now " + value.ToString("0.00", CultureInfo.InvariantCulture) + ")");
+            }
+        }
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;

@@ -29,6 +29,7 @@ namespace UnityEngine
         /// <summary>One frame: Start, Update, invokes, coroutines, LateUpdate, end of frame, destroys; time +0.02.</summary>
         public static void Frame()
         {
+            Networking.UnityWebRequest.WaitForRequests();
             EventSystems.EventSystem.Tick();
             Stage.RunStarts();
             Stage.RunMessage("FixedUpdate");

@@ -348,6 +348,8 @@ namespace UnityEngine.Networking
                 return m_op;
             }
             var token = m_cts.Token;
+            m_started = true;
+            Interlocked.Increment(ref s_inFlight);
             Task.Run(async () =>
             {
                 try
@@ -399,7 +401,18 @@ namespace UnityEngine.Networking
             result = r;
             m_done = true;
             m_op.SetDone();
+            if (m_started) Interlocked.Decrement(ref s_inFlight);
         }
+
+        // Requests take no game time: a frame waits (in real time, up to their timeouts) until the
+        // requests in flight are done, so runs are repeatable whatever the machine's load.
+        static int s_inFlight;
+        internal static void WaitForRequests()
+        {
+            var until = DateTime.UtcNow.AddSeconds(60);
+            while (Volatile.Read(ref s_inFlight) > 0 && DateTime.UtcNow < until) Thread.Sleep(1);
+        }
+        bool m_started;
         volatile bool m_aborted;
         public void Abort() { m_aborted = true; try { m_cts?.Cancel(); } catch (ObjectDisposedException) { } }
         public void Dispose()

@@ -6,11 +6,16 @@
  * It also reads Windows paths where MONO_IOMAP does not: Mono maps '\\' to '/' in the paths it
  * opens, but not in its existence tests (File.Exists, Directory.Exists) nor in its directory
  * listings. In a path to the cabinet's drive ("C:" at its start or after a '/', as Mono makes it
- * absolute) stat, lstat and opendir read the backslashes as '/'. (access is left alone: Mono's
- * own mapping of an open tests the path as given with it.)
+ * absolute) stat, lstat, opendir and open (the runtime's own, e.g. FileVersionInfo's) read the
+ * backslashes as '/'. (access is left alone: Mono's own mapping of an open tests the path as given
+ * with it.) Mono joins a listed folder and its entries with '/' (Windows: '\\'), so a listing of a
+ * folder named the Windows way ("C:\\A\\B", no '/') gives each subfolder as "\\NAME\\": then
+ * "C:\\A\\B/\\NAME\\" splits on '\\' into the parts of "C:\\A\\B\\NAME", and Path.Combine on it
+ * adds no '/' (MONO_IOMAP makes '\\' a separator to it).
  * Build: gcc -shared -fPIC -o ptyshim.so ptyshim.c -ldl */
 #define _GNU_SOURCE
 #include <dirent.h>
+#include <fcntl.h>
 #include <dlfcn.h>
 #include <errno.h>
 #include <limits.h>
@@ -89,8 +94,8 @@ static const char *drive_path(const char *path, char *buf)
     return buf;
 }
 
-#define REAL(name) static __typeof__(name) *real; char buf[PATH_MAX]; \
-    if (!real) real = (__typeof__(name) *)dlsym(RTLD_NEXT, #name)
+#define NEXT(name) static __typeof__(name) *real; if (!real) real = (__typeof__(name) *)dlsym(RTLD_NEXT, #name)
+#define REAL(name) char buf[PATH_MAX]; NEXT(name)
 
 int stat(const char *path, struct stat *st)
 {
@@ -104,8 +109,64 @@ int lstat(const char *path, struct stat *st)
     return real(drive_path(path, buf), st);
 }
 
+int open(const char *path, int flags, ...)
+{
+    va_list ap;
+    mode_t mode = 0;
+    REAL(open);
+    if (flags & (O_CREAT | O_TMPFILE)) {
+        va_start(ap, flags);
+        mode = va_arg(ap, mode_t);
+        va_end(ap);
+    }
+    return real(drive_path(path, buf), flags, mode);
+}
+
+/* The open listings of folders named the Windows way. */
+static DIR *windows_dirs[16];
+
 DIR *opendir(const char *path)
 {
+    const char *c = strstr(path, "C:\\");
+    DIR *dir;
+    int i;
     REAL(opendir);
-    return real(drive_path(path, buf));
+    dir = real(drive_path(path, buf));
+    for (i = 0; dir && c && !strchr(c, '/') && i < 16; i++)
+        if (!windows_dirs[i]) {
+            windows_dirs[i] = dir;
+            break;
+        }
+    return dir;
+}
+
+int closedir(DIR *dir)
+{
+    int i;
+    NEXT(closedir);
+    for (i = 0; i < 16; i++)
+        if (windows_dirs[i] == dir)
+            windows_dirs[i] = NULL;
+    return real(dir);
+}
+
+#pragma GCC diagnostic ignored "-Wdeprecated-declarations"
+int readdir_r(DIR *dir, struct dirent *entry, struct dirent **result)   /* what Mono lists with */
+{
+    char *name = entry->d_name;
+    size_t n;
+    int i, rc;
+    NEXT(readdir_r);
+    rc = real(dir, entry, result);
+    if (rc || !*result || entry->d_type != DT_DIR || !strcmp(name, ".") || !strcmp(name, ".."))
+        return rc;
+    n = strlen(name);
+    for (i = 0; i < 16 && n + 3 <= sizeof entry->d_name; i++)
+        if (windows_dirs[i] == dir) {
+            memmove(name + 1, name, n);
+            name[0] = name[n + 1] = '\\';
+            name[n + 2] = '\0';
+            break;
+        }
+    return rc;
 }

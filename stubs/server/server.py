@@ -2,6 +2,7 @@
 """Stand-in for the maker's web server that the launcher talks to (no such server exists here).
 
     python3 stubs/server/server.py [--port N] [--port-file F] [--content DIR] [--allow-test-control]
+    python3 stubs/server/server.py [--content DIR] --install GAMES NAME[=VER]...
 
 Listens on 127.0.0.1 (port 0 = any free port; prints "server: port <n>" and writes it to F).
 The engine stand-in sends every request here whatever host the code names, so requests are
@@ -12,6 +13,10 @@ It is a licence and purchase server too, and refuses by default: registration an
 fail, the ID check answers "Fail", ProductRegistration_Check answers an empty body and BuyCheck
 lists nothing. Only a test may change that, through POST /__test__/set (JSON), which is served
 only with --allow-test-control; GET /__test__/state shows the state and the recorded requests.
+
+The second form serves nothing: it writes the named contents into the folder GAMES as the launcher
+installs them (run.sh so fills an empty Games folder with the contents a cabinet leaves the factory
+with); NAME=VER writes an older or newer copy.
 """
 import argparse, io, json, os, re, struct, sys, threading, zipfile, zlib
 from email import policy
@@ -23,6 +28,16 @@ HERE = os.path.dirname(os.path.abspath(__file__))
 
 
 # ---------------------------------------------------------------- content folder
+LOG_LOCK = threading.Lock()
+
+
+def log(line):
+    """One whole line to stderr at a time: the handler threads share it."""
+    with LOG_LOCK:
+        sys.stderr.write(line + "\n")
+        sys.stderr.flush()
+
+
 class Content:
     def __init__(self, folder):
         self.dir = folder
@@ -122,13 +137,28 @@ def zipped(files):
     return buf.getvalue()
 
 
+def game_exe(c):
+    return pe_program(c["ver"], {"FileDescription": c["fullname"] + " (stand-in)", "FileVersion": c["ver"],
+                                 "ProductName": c["fullname"], "ProductVersion": c["ver"],
+                                 "InternalName": c["name"], "OriginalFilename": c["name"] + ".exe"})
+
+
 def game_zip(c):
     """A content zip: <name>.exe at the top (PackageZip unzips it into Patches\\<name>, then
     Games\\<name>\\<name>, giving Games\\<name>\\<name>\\<name>.exe)."""
-    exe = pe_program(c["ver"], {"FileDescription": c["fullname"] + " (stand-in)", "FileVersion": c["ver"],
-                                "ProductName": c["fullname"], "ProductVersion": c["ver"],
-                                "InternalName": c["name"], "OriginalFilename": c["name"] + ".exe"})
-    return zipped([(c["name"] + ".exe", exe)])
+    return zipped([(c["name"] + ".exe", game_exe(c))])
+
+
+def install(content, games, names):
+    """Writes contents as the launcher installs them: <games>/<name>/<name>/<name>.exe; NAME=VER
+    writes that version instead of the server's (an older copy)."""
+    for n in names:
+        n, _, ver = n.partition("=")
+        c = content.find(n) or sys.exit(f"server: no content {n!r}")
+        c = dict(c, ver=ver or c["ver"])
+        os.makedirs(os.path.join(games, c["name"], c["name"]), exist_ok=True)
+        with open(os.path.join(games, c["name"], c["name"], c["name"] + ".exe"), "wb") as fh:
+            fh.write(game_exe(c))
 
 
 def launcher_zip(ver):
@@ -216,7 +246,7 @@ class Handler(BaseHTTPRequestHandler):
         shown = " ".join(f"{k}={v if len(v) < 300 else v[:300] + '...'}" for k, v in f.items())
         if path.startswith("/__test__/") and body:
             shown = body.decode("utf-8", "replace")
-        print(f"[server] {self.command} {path} {shown}".rstrip(), file=sys.stderr, flush=True)
+        log(f"[server] {self.command} {path} {shown}".rstrip())
         st = self.server.state
         with st.lock:
             st.log.append([self.command, path, f])
@@ -224,7 +254,7 @@ class Handler(BaseHTTPRequestHandler):
         try:
             answer = route(self.server, self.command, path, f, body)
         except Exception as e:  # a bug here must not look like a network error to the launcher
-            print(f"[server] error: {e!r}", file=sys.stderr, flush=True)
+            log(f"[server] error: {e!r}")
             answer = ("server error", "text/plain; charset=utf-8", 500)
         if answer is None:
             answer = ("not found", "text/plain; charset=utf-8", 404)
@@ -351,7 +381,10 @@ def main():
     ap.add_argument("--content", default=os.path.join(HERE, "content"))
     ap.add_argument("--allow-test-control", action="store_true",
                     help="serve /__test__/set and /__test__/state (tests only)")
+    ap.add_argument("--install", nargs="+", metavar="GAMES NAME", help="write these contents into GAMES and exit")
     a = ap.parse_args()
+    if a.install:
+        return install(Content(a.content), a.install[0], a.install[1:])
     srv = ThreadingHTTPServer(("127.0.0.1", a.port), Handler)
     srv.daemon_threads = True
     port = srv.server_address[1]
