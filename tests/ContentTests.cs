@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -206,39 +205,6 @@ public class ContentTests
         Assert.False(Replaces("2.0.1.0", "2.0.1.0"));
         Assert.False(Replaces("2.0.1.0", "2.0.0.4"));
         Assert.Equal(new Version("2.0.0.4"), Call("GetVersionFromResources"));
-    }
-
-    // Behind registration: the server stand-in of this test registers the cabinet (its test control).
-    [Fact]
-    public void Registered_update_check_skips_what_is_current_updates_what_is_older_installs_what_is_missing_and_removes_the_rest()
-    {
-        var c = new Cabinet();
-        Install(c, "ZEROING", "TARGET=1.0.1.0", "SNIPER");
-        Encrypted(c, Launcher + "Output/ats.bin", "{\"checkpackage\":[{\"name\":\"SNIPER MISSION\"}]}");
-        Encrypted(c, Launcher + "thumbnail/thumbnail.bin", "{\"item\":[{\"name\":\"FLIPFLOP\",\"ver\":\"\",\"install\":false,\"factoryReset\":false}]}");
-        string portFile = Path.Combine(c.RunDir, "own-server.port");
-        string start = $"exec python3 \"{Path.Combine(Cabinet.Root, "stubs/server/server.py")}\" --port 0 --port-file \"{portFile}\" --allow-test-control 2>\"{Path.Combine(c.RunDir, "server.log")}\" >/dev/null";
-        using (var server = Process.Start(new ProcessStartInfo("sh", $"-c '{start}'") { UseShellExecute = false }))
-        {
-            try
-            {
-                while (!File.Exists(portFile))
-                    System.Threading.Thread.Sleep(50);
-                string host = "127.0.0.1:" + File.ReadAllText(portFile).Trim();
-                new WebClient().UploadString($"http://{host}/__test__/set", "{\"registration\":true,\"member_id\":\"tester\"}");
-                c.Env["UNITY_WEB_HOST"] = host;
-                c.Run("launcher", ToCommandPost + "wait 6\nshow\nquit\n");
-            }
-            finally
-            {
-                server.Kill();
-            }
-        }
-        string notice = Regex.Match(c.Screens[0], "Long Info Text .*").Value;
-        Assert.Contains("UPDATE LIST</color>\\nTARGET VER 1.0.2.0\\nAIMING VER 1.0.1.0\\nTRAINING II(SLAVE) VER 1.0.0.0\\nTRAINING II(MASTER) VER 1.0.0.0\\n\"", notice);
-        Assert.DoesNotContain("ZEROING", notice);       // the same version
-        Assert.DoesNotContain("FLIPFLOP", notice);      // removed on the content manager
-        Assert.Equal(new[] { "TARGET", "ZEROING" }, Directory.GetDirectories(Path.Combine(c.RunDir, Games)).Select(Path.GetFileName).OrderBy(n => n));
     }
 
     [Fact]

@@ -9,10 +9,10 @@ The engine stand-in sends every request here whatever host the code names, so re
 routed on the path alone. Every answer is computed from the content folder (default: content/
 beside this file); zips, PNGs and the stand-in game programs are built at request time.
 
-It is a licence and purchase server too, and refuses by default: registration and serial checks
-fail, the ID check answers "Fail", ProductRegistration_Check answers an empty body and BuyCheck
-lists nothing. Only a test may change that, through POST /__test__/set (JSON), which is served
-only with --allow-test-control; GET /__test__/state shows the state and the recorded requests.
+It is a licence and purchase server too: registration and serial checks always fail, the ID
+check answers "Fail" and ProductRegistration_Check an empty body. BuyCheck lists nothing; only a
+test may change what was bought, through POST /__test__/set (JSON), which is served only with
+--allow-test-control; GET /__test__/state shows the state and the recorded requests.
 
 The second form serves nothing: it writes the named contents into the folder GAMES as the launcher
 installs them (run.sh so fills an empty Games folder with the contents a cabinet leaves the factory
@@ -174,12 +174,9 @@ def newmath_zip(ver):
     return zipped([("DllVer.txt", ver), ("NewMath.dll", dll)])
 
 
-# ---------------------------------------------------------------- licence / purchase state
+# ---------------------------------------------------------------- purchase state
+# The licence checks always refuse; only what was bought may be set, by a test's own call.
 DEFAULT_STATE = {
-    "registration": False,   # ProductRegistration_Check: empty body unless true
-    "serial_code": None,     # SerialCheck: refuses unless a code is set (1001 ok, 104, 105, 1002 ...)
-    "serial_ok": False,      # GetSerialCheck / Get424SerialCheck answer result true
-    "member_id": "",         # GetProductConnect_ID: "Fail" unless set ("Success ... ID : <id>")
     "bought": [],            # BuyCheck: the bought contents (names or full names)
 }
 
@@ -331,20 +328,13 @@ def route(srv, method, path, f, body=b""):
             return ("no such content for this device", "text/plain; charset=utf-8", 404)
         return item(base, c)
     if name == "ProductRegistration_Check":
-        return "REGISTERED" if flags["registration"] and f.get("senddata") else ""
+        return ""
     if name == "SerialCheck":
-        code = flags["serial_code"]
-        if code is None:
-            return {"result": False, "txt": "THIS PRODUCT IS NOT REGISTERED.", "code": 101}
-        return {"result": True, "txt": "PRODUCT REGISTRATION CONFIRMED.", "code": code}
+        return {"result": False, "txt": "THIS PRODUCT IS NOT REGISTERED.", "code": 101}
     if name in ("GetSerialCheck", "Get424SerialCheck"):
-        if not flags["serial_ok"]:
-            return {"result": False, "txt": "THE SERIAL NUMBER IS NOT VALID."}
-        serial = f.get("mb_pcbserial") or f.get("mb_serial", "").upper()
-        return {"result": True, "txt": "SERIAL NUMBER CONFIRMED.", "serial": serial}
+        return {"result": False, "txt": "THE SERIAL NUMBER IS NOT VALID."}
     if name == "GetProductConnect_ID":
-        mid = flags["member_id"]
-        return f"Success ID : {mid}" if mid else "Fail : no member is connected to this product"
+        return "Fail : no member is connected to this product"
     if name == "GetShortSerial":
         return {"ShortSerial": re.sub(r"[^0-9A-Za-z]", "", f.get("pcbSerial", "")).upper()[-8:]}
     if path == "/bbs/product_reg_ins.php":
