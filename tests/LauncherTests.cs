@@ -189,9 +189,9 @@ public class LauncherTests
             try
             {
                 string file = "C:/FentaDor/Fentador/Launcher/Output/ats.bin";
-                aes.Write(file, "{\"checkPass\":true,\"checkpackage\":[{\"name\":\"SNIPER MISSION\"}]}");
+                aes.Write(file, "{\"joystick\":true,\"checkpackage\":[{\"name\":\"SNIPER MISSION\"}]}");
                 ATSConfig ats = SingletonA<ATSConfig>.Instance;
-                Assert.True(ats.GetValueBool("checkPass"));
+                Assert.True(ats.GetValueBool("joystick"));
                 Assert.False(ats.GetValueBool("registration"));
                 Assert.Equal("", ats.GetValueString("checkPcbSerial"));
                 JObject saved = JObject.Parse(aes.Read(file));

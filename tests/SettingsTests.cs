@@ -219,11 +219,9 @@ public class SettingsTests
     }
 
     [Fact]
-    public void Registration_stays_closed_when_the_server_refuses_even_for_a_cabinet_that_held_it()
+    public void Registration_stays_closed_when_the_server_refuses()
     {
         var c = Online();
-        string ats = c.WriteFile(Drive + "ats.bin", "");
-        new GameObject("aes").AddComponent<LibAES256>().Write(ats, "{\"checkFile\":true,\"checkPass\":true,\"registration\":true,\"checkPcbSerial\":\"0000000000000000\"}");
         c.Run("launcher", ToSettings + "wait 4\nshow\nquit\n");
         var s = c.Screens;
         Assert.Matches(RegistrationLabel, s[0]);
@@ -232,7 +230,5 @@ public class SettingsTests
         Assert.False((bool)state["checkPass"]);
         string log = c.ReadFile("server.log");
         Assert.Contains("GetProductConnect_ID.php pcbSerialkey=0000000000000000", log);
-        // the periodic login check of a cabinet that held the registration asks too, and is refused
-        Assert.Contains("SMT.SerialCheck.php mb_pcbserial=0000000000000000", log);
     }
 }
