@@ -1,20 +1,18 @@
 using System;
-using System.Globalization;
 using System.IO;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
+using System.Net.Json;
 using UnityEngine;
 
 /// <summary>
 /// 게임별 설정 (예: "setting_game14").
 /// The shipped defaults are the TextAsset Resources/&lt;name&gt;.json. A saved copy lives at
 /// Application.persistentDataPath/&lt;name&gt;.json; Load prefers it, and keys missing from the saved
-/// copy keep their shipped default.
+/// copy keep their shipped default. Read through MHJsonParser, like Config and ATSConfig.
 /// </summary>
 public class Setting : SingletonA<Setting>
 {
 	string m_strName = "";
-	JObject m_json = new JObject();
+	JsonObject m_json = new JsonObjectCollection();
 
 	private Setting()
 	{
@@ -32,24 +30,17 @@ public class Setting : SingletonA<Setting>
 	public void Load(string strName)
 	{
 		m_strName = strName;
-		m_json = new JObject();
+		m_json = new JsonObjectCollection();
 
 		// # 기본값 (Resources)
 		TextAsset textAsset = Resources.Load<TextAsset>(strName);
-		if (textAsset != null && !string.IsNullOrEmpty(textAsset.text))
+		try
 		{
-			try
-			{
-				m_json = JObject.Parse(textAsset.text);
-			}
-			catch (Exception e)
-			{
-				Debug.LogError("Setting default " + strName + " : " + e.Message);
-			}
+			m_json = SingletonA<MHJsonParser>.Instance.parse(textAsset.text);
 		}
-		else
+		catch (Exception e)
 		{
-			Debug.LogError("Setting default " + strName + " not found");
+			Debug.LogError("Setting default " + strName + " : " + e.Message);
 		}
 
 		// # 저장된 값
@@ -58,10 +49,9 @@ public class Setting : SingletonA<Setting>
 		{
 			try
 			{
-				JObject jsonSaved = JObject.Parse(File.ReadAllText(strPath));
-				foreach (JProperty prop in jsonSaved.Properties())
+				foreach (JsonObject item in (JsonObjectCollection)SingletonA<MHJsonParser>.Instance.parse(File.ReadAllText(strPath)))
 				{
-					m_json[prop.Name] = prop.Value;
+					((JsonObjectCollection)m_json).Add(item);
 				}
 			}
 			catch (Exception e)
@@ -79,104 +69,32 @@ public class Setting : SingletonA<Setting>
 		}
 
 		string strPath = GetSavePath();
-		string strDir = Path.GetDirectoryName(strPath);
-		if (!string.IsNullOrEmpty(strDir))
-		{
-			Directory.CreateDirectory(strDir);
-		}
-		File.WriteAllText(strPath, m_json.ToString(Formatting.Indented));
+		Directory.CreateDirectory(Path.GetDirectoryName(strPath));
+		File.WriteAllText(strPath, m_json.ToString());
 	}
 
 	public bool GetValueBool(string strKey)
 	{
-		return ToBool(m_json[strKey]);
+		return SingletonA<MHJsonParser>.Instance.GetBoolValue(m_json, strKey);
 	}
 
 	/// <summary>
-	/// Element nIdx of an array value. A plain (non-array) value counts as index 0.
+	/// Element nIdx of an array value; a missing key or index is false.
 	/// </summary>
 	public bool GetValueBool(string strKey, int nIdx)
 	{
-		return ToBool(GetArrayToken(strKey, nIdx));
+		JsonObject jsonObject = SingletonA<MHJsonParser>.Instance.GetJsonObject(m_json, strKey);
+		bool b;
+		return bool.TryParse(SingletonA<MHJsonParser>.Instance.GetArrayValue(jsonObject, nIdx), out b) && b;
 	}
 
 	public float GetValueFloat(string strKey)
 	{
-		return (float)ToDouble(m_json[strKey]);
+		return (float)SingletonA<MHJsonParser>.Instance.GetDoubleValue(m_json, strKey);
 	}
 
 	public int GetValueInt(string strKey)
 	{
-		return (int)Math.Round(ToDouble(m_json[strKey]));
-	}
-
-	JToken GetArrayToken(string strKey, int nIdx)
-	{
-		JToken token = m_json[strKey];
-		if (token == null)
-		{
-			return null;
-		}
-		if (token.Type == JTokenType.Array)
-		{
-			JArray array = (JArray)token;
-			if (nIdx < 0 || nIdx >= array.Count)
-			{
-				return null;
-			}
-			return array[nIdx];
-		}
-		return nIdx == 0 ? token : null;
-	}
-
-	// 없는 키는 false
-	static bool ToBool(JToken token)
-	{
-		if (token == null)
-		{
-			return false;
-		}
-		switch (token.Type)
-		{
-			case JTokenType.Boolean:
-				return (bool)token;
-			case JTokenType.Integer:
-			case JTokenType.Float:
-				return (double)token != 0.0;
-			case JTokenType.String:
-				string str = ((string)token).Trim();
-				bool b;
-				if (bool.TryParse(str, out b))
-				{
-					return b;
-				}
-				return str == "1";
-		}
-		return false;
-	}
-
-	// 없는 키는 0
-	static double ToDouble(JToken token)
-	{
-		if (token == null)
-		{
-			return 0.0;
-		}
-		switch (token.Type)
-		{
-			case JTokenType.Boolean:
-				return (bool)token ? 1.0 : 0.0;
-			case JTokenType.Integer:
-			case JTokenType.Float:
-				return (double)token;
-			case JTokenType.String:
-				double d;
-				if (double.TryParse((string)token, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-				{
-					return d;
-				}
-				return 0.0;
-		}
-		return 0.0;
+		return SingletonA<MHJsonParser>.Instance.GetIntegerValue(m_json, strKey);
 	}
 }
