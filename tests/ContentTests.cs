@@ -152,6 +152,7 @@ public class ContentTests
         Assert.Matches($"Name Text \"{Regex.Escape(name)}\" .*\\n.*State Text \"NOT INSTALLED\"", s[1]);
         Assert.Equal(3, Directory.GetDirectories(Path.Combine(c.RunDir, Games)).Length);
         Assert.DoesNotContain(name, Packages(c));
+        Assert.False(File.Exists(Path.Combine(c.RunDir, Launcher + $"Icon/{name}.png")));
         // (the data sent to InstallCheck loses the spaces of the names)
         Assert.Contains($"\"name\":\"{name.Replace(" ", "")}\",\"install\":false", Log(c));
 
@@ -164,6 +165,8 @@ public class ContentTests
         Assert.Matches("GET /smt/contents/\\w+_[0-9.]+\\.zip", Log(c));
         Assert.Equal(4, Directory.GetDirectories(Path.Combine(c.RunDir, Games)).Length);
         Assert.Contains(name, Packages(c));
+        Assert.True(File.Exists(Path.Combine(c.RunDir, Launcher + $"Icon/{name}.png")));
+        Assert.Empty(Directory.GetFiles(Path.Combine(c.RunDir, Launcher + "temp"), "*.zip"));
         Assert.Contains($"\"name\":\"{name.Replace(" ", "")}\",\"install\":true", Log(c).Substring(Log(c).LastIndexOf("GetInstallItem")));
         Assert.Contains("Setting Panel", s[2]);
         Assert.DoesNotContain("PackageManagerUIPanel", s[2]);

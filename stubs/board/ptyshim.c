@@ -6,7 +6,8 @@
  * It also reads Windows paths where MONO_IOMAP does not: Mono maps '\\' to '/' in the paths it
  * opens, but not in its existence tests (File.Exists, Directory.Exists) nor in its directory
  * listings. In a path to the cabinet's drive ("C:" at its start or after a '/', as Mono makes it
- * absolute) stat, lstat, opendir and open (the runtime's own, e.g. FileVersionInfo's) read the
+ * absolute) stat, lstat, opendir, open (the runtime's own, e.g. FileVersionInfo's) and the calls
+ * that delete, move and make files and folders (unlink, rmdir, mkdir, rename, link) read the
  * backslashes as '/'. (access is left alone: Mono's own mapping of an open tests the path as given
  * with it.) Mono joins a listed folder and its entries with '/' (Windows: '\\'), so a listing of a
  * folder named the Windows way ("C:\\A\\B", no '/') gives each subfolder as "\\NAME\\": then
@@ -107,6 +108,38 @@ int lstat(const char *path, struct stat *st)
 {
     REAL(lstat);
     return real(drive_path(path, buf), st);
+}
+
+int unlink(const char *path)
+{
+    REAL(unlink);
+    return real(drive_path(path, buf));
+}
+
+int rmdir(const char *path)
+{
+    REAL(rmdir);
+    return real(drive_path(path, buf));
+}
+
+int mkdir(const char *path, mode_t mode)
+{
+    REAL(mkdir);
+    return real(drive_path(path, buf), mode);
+}
+
+int rename(const char *from, const char *to)
+{
+    char buf2[PATH_MAX];
+    REAL(rename);
+    return real(drive_path(from, buf), drive_path(to, buf2));
+}
+
+int link(const char *from, const char *to)     /* File.Move links, then unlinks */
+{
+    char buf2[PATH_MAX];
+    REAL(link);
+    return real(drive_path(from, buf), drive_path(to, buf2));
 }
 
 int open(const char *path, int flags, ...)
