@@ -48,7 +48,7 @@ public class MHSerialInterface : Singleton<MHSerialInterface>
 
     public bool isDefaultKeyCheck
     {
-        get { return strKey.Equals(DEFAULT_KEY); }
+        get { return IsDefaultKey(strKey); }
     }
 
     // 출하 키인지 (서버가 시리얼에 대해 돌려준 키를 볼 때도 쓴다)
