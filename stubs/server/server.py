@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Stand-in for the maker's web server that the launcher talks to (no such server exists here).
 
-    python3 stubs/server/server.py [--port N] [--port-file F] [--content DIR] [--allow-test-control]
+    python3 stubs/server/server.py [--port N] [--port-file F] [--content DIR]
     python3 stubs/server/server.py [--content DIR] --install GAMES NAME[=VER]...
 
 Listens on 127.0.0.1 (port 0 = any free port; prints "server: port <n>" and writes it to F).
@@ -10,9 +10,8 @@ routed on the path alone. Every answer is computed from the content folder (defa
 beside this file); zips, PNGs and the stand-in game programs are built at request time.
 
 It is a licence and purchase server too: registration and serial checks always fail, the ID
-check answers "Fail" and ProductRegistration_Check an empty body. BuyCheck lists nothing; only a
-test may change what was bought, through POST /__test__/set (JSON), which is served only with
---allow-test-control; GET /__test__/state shows the state and the recorded requests.
+check answers "Fail" and ProductRegistration_Check an empty body. BuyCheck lists nothing: nothing
+was bought, and only the base contents may be installed.
 
 The second form serves nothing: it writes the named contents into the folder GAMES as the launcher
 installs them (run.sh so fills an empty Games folder with the contents a cabinet leaves the factory
@@ -52,6 +51,7 @@ class Content:
         self.newmath_ver = rd("newmath.txt").strip()
         self.notice_count = int(rd("notice_count.txt").strip())
         self.notice_path = os.path.join(folder, "Notice.txt")
+        self.icon_names = self.icons()
 
     def find(self, key):
         """A content by short name, full name, or full name without spaces (InstallCheck strips them)."""
@@ -60,7 +60,7 @@ class Content:
                 return c
         return None
 
-    def icon_names(self):
+    def icons(self):
         """Every image name the launcher may ask for under /img/apkicons/ (' ' -> '_', as the code does)."""
         names = set()
         for c in self.items:
@@ -174,21 +174,6 @@ def newmath_zip(ver):
     return zipped([("DllVer.txt", ver), ("NewMath.dll", dll)])
 
 
-# ---------------------------------------------------------------- purchase state
-# The licence checks always refuse; only what was bought may be set, by a test's own call.
-DEFAULT_STATE = {
-    "bought": [],            # BuyCheck: the bought contents (names or full names)
-}
-
-
-class State:
-    def __init__(self):
-        self.lock = threading.Lock()
-        self.flags = json.loads(json.dumps(DEFAULT_STATE))
-        self.install = {}    # mb_pcbserial -> the install data last sent to InstallCheck
-        self.log = []        # every request: [method, path, fields]
-
-
 # ---------------------------------------------------------------- HTTP
 class Handler(BaseHTTPRequestHandler):
     protocol_version = "HTTP/1.1"
@@ -241,13 +226,7 @@ class Handler(BaseHTTPRequestHandler):
         path = unquote(urlsplit(self.path).path)
         f, body = self.fields()
         shown = " ".join(f"{k}={v if len(v) < 300 else v[:300] + '...'}" for k, v in f.items())
-        if path.startswith("/__test__/") and body:
-            shown = body.decode("utf-8", "replace")
         log(f"[server] {self.command} {path} {shown}".rstrip())
-        st = self.server.state
-        with st.lock:
-            st.log.append([self.command, path, f])
-            del st.log[:-500]
         try:
             answer = route(self.server, self.command, path, f, body)
         except Exception as e:  # a bug here must not look like a network error to the launcher
@@ -270,31 +249,7 @@ def item(base, c):
 
 
 def route(srv, method, path, f, body=b""):
-    content, st, base = srv.content, srv.state, srv.base
-    with st.lock:
-        flags = json.loads(json.dumps(st.flags))
-
-    if path.startswith("/__test__/"):
-        if not srv.allow_control:
-            return None
-        if path == "/__test__/set" and method == "POST":
-            try:
-                change = json.loads(body or b"{}")
-                unknown = set(change) - set(DEFAULT_STATE) - {"reset"}
-            except Exception:
-                return ("the body must be a JSON object", "text/plain; charset=utf-8", 400)
-            if unknown:
-                return (f"unknown keys: {sorted(unknown)}", "text/plain; charset=utf-8", 400)
-            with st.lock:
-                if change.pop("reset", False):
-                    st.flags = json.loads(json.dumps(DEFAULT_STATE))
-                st.flags.update(change)
-                return dict(st.flags)
-        if path == "/__test__/state":
-            with st.lock:
-                return {"flags": st.flags, "install": st.install, "requests": st.log}
-        return None
-
+    content, base = srv.content, srv.base
     m = PHP.match(path)
     name = m.group(1) if m else None
 
@@ -311,20 +266,17 @@ def route(srv, method, path, f, body=b""):
     if name == "BaseCheck":
         return {"package": [item(base, c) for c in content.items if c["base"]]}
     if name == "BuyCheck":
-        bought = [content.find(n) for n in flags["bought"]]
-        return {"package": [item(base, c) for c in bought if c]}
+        return {"package": []}
     if name == "InstallCheck":
         try:
             data = json.loads(f.get("mb_item", ""))
             assert isinstance(data.get("item"), list)
         except Exception:
             return ({"result": False, "txt": "mb_item is not install data"}, None, 400)
-        with st.lock:
-            st.install[f.get("mb_pcbserial", "")] = data
         return {"result": True, "count": len(data["item"])}
     if name == "GetInstallItem":
         c = content.find(f.get("mb_game", ""))
-        if not c or not (c["base"] or c in [content.find(n) for n in flags["bought"]]):
+        if not c or not c["base"]:
             return ("no such content for this device", "text/plain; charset=utf-8", 404)
         return item(base, c)
     if name == "ProductRegistration_Check":
@@ -355,7 +307,7 @@ def route(srv, method, path, f, body=b""):
     # images and notices
     m = re.match(r"^/img/apkicons/(?:thumbnail/)?([^/]+)\.png$", path)
     if m:
-        return (png(m.group(1)), PNG) if m.group(1) in content.icon_names() else None
+        return (png(m.group(1)), PNG) if m.group(1) in content.icon_names else None
     if path == "/smt/notice/Notice.txt":
         return open(content.notice_path, "rb").read()
     m = re.match(r"^/smt/notice/Notice(\d+)\.png$", path)
@@ -369,8 +321,6 @@ def main():
     ap.add_argument("--port", type=int, default=0)
     ap.add_argument("--port-file")
     ap.add_argument("--content", default=os.path.join(HERE, "content"))
-    ap.add_argument("--allow-test-control", action="store_true",
-                    help="serve /__test__/set and /__test__/state (tests only)")
     ap.add_argument("--install", nargs="+", metavar="GAMES NAME", help="write these contents into GAMES and exit")
     a = ap.parse_args()
     if a.install:
@@ -378,7 +328,7 @@ def main():
     srv = ThreadingHTTPServer(("127.0.0.1", a.port), Handler)
     srv.daemon_threads = True
     port = srv.server_address[1]
-    srv.content, srv.state, srv.allow_control = Content(a.content), State(), a.allow_test_control
+    srv.content = Content(a.content)
     srv.base = f"http://127.0.0.1:{port}"
     if a.port_file:
         with open(a.port_file + ".tmp", "w") as fh:
