@@ -10,7 +10,7 @@ namespace System.Net.Json
     // One named member (or the unnamed root) of a JSON text.
     public class JsonObject
     {
-        public string Name { get; set; }
+        public string Name { get; }
         internal JToken Token;
 
         internal JsonObject(string name, JToken token)
@@ -45,7 +45,6 @@ namespace System.Net.Json
 
     public class JsonNumericValue : JsonObject
     {
-        public JsonNumericValue(string name, double value) : base(name, new JValue(value)) { }
         public JsonNumericValue(string name, int value) : base(name, new JValue(value)) { }
     }
 
@@ -85,13 +84,7 @@ namespace System.Net.Json
         }
 
         // A member of the same name is replaced in place; a new one goes at the end.
-        public void Add(JsonObject item)
-        {
-            if (Obj.Property(item.Name) != null) Obj[item.Name] = item.Token;
-            else Obj.Add(item.Name, item.Token);
-        }
-
-        public bool Remove(string name) => Obj.Remove(name);
+        public void Add(JsonObject item) => Obj[item.Name] = item.Token;
 
         public IEnumerator<JsonObject> GetEnumerator()
         {
@@ -102,11 +95,10 @@ namespace System.Net.Json
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class JsonArrayCollection : JsonObject, IEnumerable<JsonObject>
+    public class JsonArrayCollection : JsonObject
     {
         JArray Arr => (JArray)Token;
 
-        public JsonArrayCollection() : base(null, new JArray()) { }
         internal JsonArrayCollection(string name, JArray arr) : base(name, arr) { }
 
         public int Count => Arr.Count;
@@ -116,16 +108,6 @@ namespace System.Net.Json
             get { return Wrap(null, Arr[index]); }
             set { Arr[index] = value.Token; }
         }
-
-        public void Add(JsonObject item) => Arr.Add(item.Token);
-
-        public IEnumerator<JsonObject> GetEnumerator()
-        {
-            foreach (JToken t in Arr)
-                yield return Wrap(null, t);
-        }
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class JsonTextParser

@@ -8,14 +8,11 @@ using System.Threading;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
     public enum Space { World, Self }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
     public class MissingReferenceException : Exception
@@ -32,8 +29,6 @@ namespace UnityEngine
         internal bool m_destroyed;
 
         public virtual string name { get => m_name; set => m_name = value ?? ""; }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => m_id;
         public override string ToString() => $"{name} ({GetType().FullName})";
 
         internal Object ShallowCopy()
@@ -59,22 +54,10 @@ namespace UnityEngine
         public override int GetHashCode() => m_id;
 
         // ---- Instantiate ----
-        public static Object Instantiate(Object original) => Stage.Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Stage.Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Stage.Clone(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Stage.Clone(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Stage.Clone(original, parent, false, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Stage.Clone(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Stage.Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Stage.Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Stage.Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Stage.Clone(original, parent, false, position, rotation);
 
         // ---- Destroy ----
         public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -84,22 +67,10 @@ namespace UnityEngine
             Stage.QueueDestroy(obj, Time.s_time + Math.Max(0f, t));
         }
         public static void DestroyImmediate(Object obj) => Stage.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Stage.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object target) { }
 
         // ---- Find ----
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => Stage.AllComponents().FirstOrDefault(type.IsInstanceOfType);
-        public static T[] FindObjectsOfType<T>() where T : Object => Stage.AllComponents().OfType<T>().ToArray();
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>();
-        public static Object[] FindObjectsOfType(Type type) => Stage.AllComponents().Where(type.IsInstanceOfType).ToArray();
-    }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
-        public static ScriptableObject CreateInstance(Type t) => (ScriptableObject)Activator.CreateInstance(t, true);
     }
 
     /// <summary>A scene object. Its transform is always a RectTransform.</summary>
@@ -112,10 +83,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool inScene)
         {
             this.name = name;
@@ -130,7 +97,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy
         {
@@ -145,7 +111,6 @@ namespace UnityEngine
         {
             get { Transform t = m_transform; while (t.m_parent != null) t = t.m_parent; return !t.m_gameObject.m_asset && !m_destroyed; }
         }
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public void SetActive(bool value)
         {
@@ -153,8 +118,6 @@ namespace UnityEngine
             m_activeSelf = value;
             Stage.RefreshTree(this);
         }
-        [Obsolete] public bool active { get => activeSelf; set => SetActive(value); }
-        public bool CompareTag(string t) => tag == t;
 
         // ---- components ----
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
@@ -165,7 +128,6 @@ namespace UnityEngine
             var concrete = Stage.AutoType(type);
             return concrete != null ? AddComponent(concrete) : null;
         }
-        public Component GetComponent(string type) => m_components.FirstOrDefault(c => c.GetType().Name == type);
         internal Component Existing(Type type)
         {
             foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
@@ -176,14 +138,9 @@ namespace UnityEngine
             component = (T)(object)Existing(typeof(T));
             return component != null;
         }
-        public bool TryGetComponent(Type type, out Component component) { component = Existing(type); return component != null; }
         public T[] GetComponents<T>() => m_components.Where(c => !c.m_destroyed).OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             foreach (var g in Stage.Descendants(this, includeInactive))
@@ -196,28 +153,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
             Stage.Descendants(this, includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
-            Stage.Descendants(this, includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T));
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                var c = t.m_gameObject.Existing(type);
-                if (c != null) return c;
-            }
-            return GetComponent(type);
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.m_parent) list.AddRange(t.m_gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
@@ -229,14 +164,10 @@ namespace UnityEngine
                 Debug.LogError($"AddComponent: cannot add '{type.Name}' to '{name}'");
                 return null;
             }
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && Existing(req) == null && Stage.AutoType(req) is Type rt) AddComponent(rt);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             c.OnAttached();
-            if (!(c is MonoBehaviour)) c.SetActiveState(activeInHierarchy);
-            if (c is MonoBehaviour mb) Stage.Activate(mb, activeInHierarchy);
+            Stage.Refresh(c, activeInHierarchy);
             return c;
         }
         internal void Attach(Component c)
@@ -248,26 +179,15 @@ namespace UnityEngine
 
         // ---- messages ----
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver, false);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver, true);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options, false);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => SendMessage(methodName, value, options, true);
         void SendMessage(string methodName, object value, SendMessageOptions options, bool hasArg)
         {
             foreach (var mb in m_components.OfType<MonoBehaviour>().ToArray())
                 if (!mb.m_destroyed) Stage.Call(mb, methodName, hasArg, value);
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver)
-        {
-            foreach (var g in Stage.Descendants(this, true).ToArray()) g.SendMessage(methodName, value, options, value != null);
-        }
 
         // ---- statics ----
         /// <summary>Finds an object (active or not) by name or "a/b" path; creates it when the scene has none.</summary>
         public static GameObject Find(string name) => Stage.FindOrCreate(name);
-        public static GameObject FindWithTag(string tag) => Stage.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Stage.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
     }
 
     public class Component : Object
@@ -276,7 +196,6 @@ namespace UnityEngine
         public GameObject gameObject => m_gameObject;
         public Transform transform => m_gameObject?.m_transform;
         public override string name { get => m_gameObject?.name ?? ""; set { if (m_gameObject != null) m_gameObject.name = value; } }
-        public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
         public bool CompareTag(string t) => m_gameObject.tag == t;
         internal virtual void OnAttached() { }
         internal virtual void OnCloned(Component source) { }
@@ -291,22 +210,10 @@ namespace UnityEngine
         internal virtual void OnActiveChanged(bool active) { }
 
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => m_gameObject.TryGetComponent(out component);
-        public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => m_gameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => m_gameObject.GetComponentInChildren(type);
         public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_gameObject.GetComponentsInChildren(includeInactive, results);
-        public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_gameObject.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName) => m_gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_gameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_gameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null) => m_gameObject.BroadcastMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -345,26 +252,11 @@ namespace UnityEngine
         internal bool m_awoken, m_running, m_started;
         internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine) => Stage.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Stage.FindMethod(GetType(), methodName, value != null ? 1 : 0);
-            if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
-            var e = m.Invoke(this, value != null ? new[] { value } : null) as IEnumerator;
-            return e == null ? null : Stage.StartCoroutine(this, e, methodName);
-        }
         public void StopCoroutine(Coroutine routine) => Stage.Stop(routine);
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (var c in m_coroutines.ToArray()) if (c.m_routine == routine) Stage.Stop(c);
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var c in m_coroutines.ToArray()) if (c.m_method == methodName) Stage.Stop(c);
         }
         public void StopAllCoroutines()
         {
@@ -375,7 +267,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Stage.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Stage.s_invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string methodName) => Stage.s_invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking() => Stage.s_invokes.Any(i => i.owner == this);
         public bool IsInvoking(string methodName) => Stage.s_invokes.Any(i => i.owner == this && i.method == methodName);
     }
 
@@ -389,7 +280,6 @@ namespace UnityEngine
         internal Vector3 m_localScale = Vector3.one;
 
         internal Transform() { }
-        public bool hasChanged { get; set; }
 
         public Transform parent { get => m_parent; set => SetParent(value, true); }
         public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
@@ -404,11 +294,9 @@ namespace UnityEngine
             return m_children[index];
         }
         public IEnumerator GetEnumerator() => m_children.ToList().GetEnumerator();
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 
         /// <summary>Finds a child by name or "a/b" path, active or not; creates the missing part of the path.</summary>
         public Transform Find(string n) => Stage.FindChild(this, n, true);
-        [Obsolete] public Transform FindChild(string n) => Find(n);
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -443,27 +331,11 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => Math.Abs(b) < 1e-12f ? a : a / b;
 
-        List<Transform> Siblings => m_parent != null ? m_parent.m_children : Stage.s_roots;
-        public int GetSiblingIndex() => Math.Max(0, Siblings.IndexOf(this));
-        public void SetSiblingIndex(int index)
-        {
-            var s = Siblings; if (!s.Remove(this)) return;
-            s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in m_children.ToArray()) c.SetParent(null); }
-
         public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
         public Vector3 position
         {
-            get => m_parent == null ? m_localPosition : m_parent.position + Vector3.Scale(m_parent.lossyScale, m_localPosition);
-            set
-            {
-                if (m_parent == null) { m_localPosition = value; return; }
-                Vector3 d = value - m_parent.position, s = m_parent.lossyScale;
-                m_localPosition = new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
-            }
+            get => m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition);
+            set => m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value);
         }
         public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
         public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
@@ -478,11 +350,6 @@ namespace UnityEngine
             float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
             return m < 1e-6f ? Quaternion.identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => m_localRotation = Quaternion.Euler(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -492,30 +359,19 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle) => localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo) => Rotate(axis, angle);
         public void Translate(Vector3 t) => localPosition += t;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Translate(Vector3 t, Space relativeTo) => Translate(t);
         public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 d = p - position, s = lossyScale;
             return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-        public void LookAt(Transform target) { }
-        public void LookAt(Vector3 worldPosition) { }
     }
 
     /// <summary>UI transform: anchors are treated as centred; rect is centred on the pivot.</summary>
     public sealed class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
         internal Vector2 m_sizeDelta = new Vector2(100, 100);
         internal RectTransform() { }
 
@@ -525,31 +381,12 @@ namespace UnityEngine
             get => new Vector2(m_localPosition.x, m_localPosition.y);
             set => m_localPosition = new Vector3(value.x, value.y, m_localPosition.z);
         }
-        public Vector3 anchoredPosition3D { get => m_localPosition; set => m_localPosition = value; }
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
         public Rect rect => new Rect(-pivot.x * m_sizeDelta.x, -pivot.y * m_sizeDelta.y, m_sizeDelta.x, m_sizeDelta.y);
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) m_sizeDelta.x = size; else m_sizeDelta.y = size;
-        }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size) =>
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
-        public void ForceUpdateRectTransforms() { }
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            GetLocalCorners(corners);
-            for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
-        }
         /// <summary>The rectangle in world units (rotation ignored).</summary>
         internal Rect WorldRect
         {

@@ -16,7 +16,7 @@ namespace UnityEngine
     public static class Player
     {
         /// <summary>Where the player's prints go: sounds, show, echo, unknown commands.</summary>
-        public static TextWriter Output { get; set; } = Console.Out;
+        public static TextWriter Output { get; } = Console.Out;
 
         static readonly int s_sleepMs =
             int.TryParse(Environment.GetEnvironmentVariable("UNITY_FRAME_SLEEP_MS"), out int ms) ? Math.Max(0, ms) : 2;
@@ -37,7 +37,6 @@ namespace UnityEngine
             Stage.RunInvokes();
             Stage.RunCoroutines(false);
             Animator.Tick();
-            AsyncOperation.Tick();
             Stage.RunMessage("LateUpdate");
             Stage.RunCoroutines(true);
             Stage.ProcessDestroys();
@@ -69,25 +68,6 @@ namespace UnityEngine
             if (s_quitSent) return;
             s_quitSent = true;
             Stage.Broadcast("OnApplicationQuit", false, false, null);
-        }
-
-        /// <summary>Clears the scene, time, input, invokes, loaded resources and the quit state.</summary>
-        public static void Reset()
-        {
-            Stage.Clear();
-            Time.Reset();
-            Input.Reset();
-            Resources.ClearCache();
-            Animator.s_playing.Clear();
-            AsyncOperation.s_pending.Clear();
-            Random.Reset();
-            Application.s_quit = false;
-            Application.isFocused = true;
-            AudioListener.volume = 1f;
-            AudioListener.pause = false;
-            Camera.s_main = null;
-            EventSystems.EventSystem.current = null;
-            s_quitSent = false;
         }
 
         /// <summary>One command line (see README of the stand-in): key, hold, release, click, move, touch,
@@ -125,7 +105,6 @@ namespace UnityEngine
                     case "show": Show(); return;
                     case "focus" when w.Length == 2 && (w[1].ToLowerInvariant() == "on" || w[1].ToLowerInvariant() == "off"):
                         bool on = w[1].ToLowerInvariant() == "on";
-                        Application.isFocused = on;
                         Stage.Broadcast("OnApplicationFocus", true, true, on);
                         return;
                     case "quit": Application.Quit(); return;
@@ -221,7 +200,7 @@ namespace UnityEngine
                 if (g is UI.Image fi && fi.type == UI.Image.Type.Filled) sb.Append(" (fill ").Append(fi.fillAmount.ToString("0.00", Inv)).Append(')');
                 Color c = g.color;
                 if (c.r < 1f || c.g < 1f || c.b < 1f) sb.Append(" {").Append(ColorName(c)).Append('}');
-                float a = c.a * alpha * g.m_crossAlpha;
+                float a = c.a * alpha;
                 if (a < 1f) sb.Append(" (alpha ").Append(a.ToString("0.00", Inv)).Append(')');
                 // where it is on the screen: its centre in pixels from the top-left corner
                 Vector3 p = go.transform.position;
@@ -248,42 +227,19 @@ namespace UnityEngine
         internal static double s_time;
         internal static int s_frame;
         internal static void Advance() { s_frame++; s_time = s_frame * (double)kStep; }
-        internal static void Reset() { s_frame = 0; s_time = 0; timeScale = 1f; }
 
         public static float deltaTime => kStep;
-        public static float unscaledDeltaTime => kStep;
-        public static float smoothDeltaTime => kStep;
-        public static float fixedDeltaTime { get; set; } = kStep;
-        public static float fixedUnscaledDeltaTime => kStep;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float time => (float)s_time;
-        public static float unscaledTime => (float)s_time;
-        public static float fixedTime => (float)s_time;
-        public static float realtimeSinceStartup => (float)s_time;
-        public static double realtimeSinceStartupAsDouble => s_time;
-        public static double timeAsDouble => s_time;
-        public static float timeSinceLevelLoad => (float)s_time;
         public static int frameCount => s_frame;
-        public static float timeScale { get; set; } = 1f;
-        public static int captureFramerate { get; set; }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum TouchType { Direct, Indirect, Stylus }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
-        public float maximumPossiblePressure { get; set; }
-        public TouchType type { get; set; }
-        public float radius { get; set; }
     }
 
     public static class Input
@@ -293,15 +249,10 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
         internal static readonly List<Touch> s_touches = new List<Touch>();
         internal static Vector3 s_mouse;
-        internal static string s_string = "";
 
         internal static void Press(params KeyCode[] keys)
         {
-            foreach (var k in keys)
-            {
-                if (s_held.Add(k)) s_down.Add(k);
-                s_string += KeyChar(k);
-            }
+            foreach (var k in keys) if (s_held.Add(k)) s_down.Add(k);
         }
         internal static void Release(params KeyCode[] keys)
         {
@@ -310,11 +261,11 @@ namespace UnityEngine
         internal static void SetTouch(Vector3 p, TouchPhase phase)
         {
             s_touches.Clear();
-            s_touches.Add(new Touch { fingerId = 0, position = p, rawPosition = p, phase = phase, tapCount = 1, deltaTime = Time.kStep, pressure = 1, maximumPossiblePressure = 1 });
+            s_touches.Add(new Touch { fingerId = 0, position = p, phase = phase });
         }
         internal static void EndFrame()
         {
-            s_down.Clear(); s_up.Clear(); s_string = "";
+            s_down.Clear(); s_up.Clear();
             for (int i = s_touches.Count - 1; i >= 0; i--)
             {
                 var t = s_touches[i];
@@ -322,43 +273,17 @@ namespace UnityEngine
                 else if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved) { t.phase = TouchPhase.Stationary; s_touches[i] = t; }
             }
         }
-        internal static void Reset() { s_held.Clear(); s_down.Clear(); s_up.Clear(); s_touches.Clear(); s_mouse = Vector3.zero; s_string = ""; }
-        static string KeyChar(KeyCode k)
-        {
-            if (k >= KeyCode.A && k <= KeyCode.Z) return ((char)('a' + (k - KeyCode.A))).ToString();
-            if (k >= KeyCode.Alpha0 && k <= KeyCode.Alpha9) return ((char)('0' + (k - KeyCode.Alpha0))).ToString();
-            if (k >= KeyCode.Keypad0 && k <= KeyCode.Keypad9) return ((char)('0' + (k - KeyCode.Keypad0))).ToString();
-            if (k == KeyCode.Space) return " ";
-            if (k == KeyCode.Return || k == KeyCode.KeypadEnter) return "\n";
-            if (k == KeyCode.Backspace) return "\b";
-            return "";
-        }
 
         public static bool GetKey(KeyCode key) => s_held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
-        public static bool GetKey(string name) => s_held.Contains(KeyFromName(name));
-        public static bool GetKeyDown(string name) => s_down.Contains(KeyFromName(name));
-        public static bool GetKeyUp(string name) => s_up.Contains(KeyFromName(name));
-        public static bool anyKey => s_held.Count > 0;
-        public static bool anyKeyDown => s_down.Count > 0;
-        public static string inputString => s_string;
         public static Vector3 mousePosition => s_mouse;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static bool mousePresent => true;
         public static bool GetMouseButton(int button) => s_held.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => s_down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => s_up.Contains(KeyCode.Mouse0 + button);
         public static int touchCount => s_touches.Count;
-        public static Touch GetTouch(int index) => s_touches[index];
         public static Touch[] touches => s_touches.ToArray();
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = false;
-        public static string compositionString => "";
-        public static IMECompositionMode imeCompositionMode { get; set; }
         public static string[] GetJoystickNames() => new string[0];
-        public static void ResetInputAxes() { s_held.Clear(); s_down.Clear(); s_up.Clear(); }
 
         public static float GetAxis(string axisName) => GetAxisRaw(axisName);
         public static float GetAxisRaw(string axisName)
@@ -384,29 +309,7 @@ namespace UnityEngine
             }
         }
         public static bool GetButton(string name) => ButtonKeys(name).Any(GetKey);
-        public static bool GetButtonDown(string name) => ButtonKeys(name).Any(GetKeyDown);
-        public static bool GetButtonUp(string name) => ButtonKeys(name).Any(GetKeyUp);
-
-        static readonly Dictionary<string, KeyCode> s_names = new Dictionary<string, KeyCode>(StringComparer.OrdinalIgnoreCase)
-        {
-            { "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "left", KeyCode.LeftArrow }, { "right", KeyCode.RightArrow },
-            { "enter", KeyCode.KeypadEnter }, { "return", KeyCode.Return }, { "space", KeyCode.Space }, { "escape", KeyCode.Escape },
-            { "backspace", KeyCode.Backspace }, { "delete", KeyCode.Delete }, { "tab", KeyCode.Tab },
-            { "left shift", KeyCode.LeftShift }, { "right shift", KeyCode.RightShift }, { "left ctrl", KeyCode.LeftControl },
-            { "right ctrl", KeyCode.RightControl }, { "left alt", KeyCode.LeftAlt }, { "right alt", KeyCode.RightAlt },
-        };
-        static KeyCode KeyFromName(string name)
-        {
-            if (name == null) return KeyCode.None;
-            if (s_names.TryGetValue(name, out var k)) return k;
-            if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
-            if (name.Length == 3 && name[0] == '[' && char.IsDigit(name[1])) return KeyCode.Keypad0 + (name[1] - '0');
-            if (name.Length > 1 && name[0] == 'f' && int.TryParse(name.Substring(1), out int f) && f >= 1 && f <= 15) return KeyCode.F1 + (f - 1);
-            return Enum.TryParse(name, true, out k) ? k : KeyCode.None;
-        }
     }
-
-    public enum IMECompositionMode { Auto, On, Off }
 
     public enum KeyCode
     {
@@ -435,7 +338,6 @@ namespace UnityEngine
 
     // ---- yield instructions ----
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float m_Seconds;
@@ -448,60 +350,12 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        readonly double m_start;
-        public WaitForSecondsRealtime(float time) { waitTime = time; m_start = Time.s_time; }
-        public override bool keepWaiting => Time.s_time + 1e-6 < m_start + waitTime;
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p;
-        public WaitUntil(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => !m_p();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p;
-        public WaitWhile(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => m_p();
-    }
 
-    /// <summary>Something a coroutine can wait for (web requests, scene loads).</summary>
+    /// <summary>Something a coroutine can wait for (web requests, unloading assets).</summary>
     public class AsyncOperation : YieldInstruction
     {
-        internal static readonly List<AsyncOperation> s_pending = new List<AsyncOperation>();
         volatile bool m_done;
-        internal volatile float m_progress;
-        Action<AsyncOperation> m_completed;
-        bool m_fired;
         public bool isDone => m_done;
-        public float progress => m_done ? 1f : m_progress;
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed
-        {
-            add { m_completed += value; lock (s_pending) if (!s_pending.Contains(this)) s_pending.Add(this); }
-            remove { m_completed -= value; }
-        }
-        internal void SetDone() { m_progress = 1f; m_done = true; }
-        internal static void Tick()
-        {
-            AsyncOperation[] ops;
-            lock (s_pending) ops = s_pending.ToArray();
-            foreach (var op in ops)
-            {
-                if (!op.m_done || op.m_fired) continue;
-                op.m_fired = true;
-                lock (s_pending) s_pending.Remove(op);
-                try { op.m_completed?.Invoke(op); } catch (Exception e) { Stage.LogException(e); }
-            }
-        }
-    }
-    public sealed class ResourceRequest : AsyncOperation
-    {
-        internal Object m_asset;
-        public Object asset => m_asset;
+        internal void SetDone() => m_done = true;
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-        internal static void ClearCache() => s_cache.Clear();
 
         static string Root
         {
@@ -70,7 +69,7 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 var prefab = (GameObject)Load(path, typeof(GameObject));
-                return Stage.AutoType(type) != null ? prefab.GetComponent(type) : prefab.m_transform.m_gameObject.Existing(type);
+                return prefab.GetComponent(type);
             }
             return Make(path, type, file);
         }
@@ -126,65 +125,34 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { m_asset = Load(path, type) };
-            r.SetDone();
-            return r;
-        }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.SetDone(); return op; }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     public class TextAsset : Object
     {
         byte[] m_bytes = new byte[0];
         public TextAsset() { }
-        public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal static TextAsset FromFile(string file, string name) => new TextAsset { name = name, m_bytes = File.ReadAllBytes(file) };
         public byte[] bytes => m_bytes;
-        public string text
-        {
-            get
-            {
-                var b = m_bytes;
-                if (b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF) return Encoding.UTF8.GetString(b, 3, b.Length - 3);
-                return Encoding.UTF8.GetString(b);
-            }
-        }
-        public long dataSize => m_bytes.Length;
+        public string text => Networking.DownloadHandler.Decode(m_bytes);
         public override string ToString() => text;
     }
 
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
     public class Texture : Object
     {
         internal int m_width, m_height;
-        public virtual int width { get => m_width; set => m_width = value; }
-        public virtual int height { get => m_height; set => m_height = value; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
+        public virtual int width => m_width;
+        public virtual int height => m_height;
     }
 
-    /// <summary>Keeps its size and (only if asked) pixels; LoadImage reads the PNG/JPEG header for the size.</summary>
+    /// <summary>Keeps its size; LoadImage reads the PNG/JPEG header for the size.</summary>
     public sealed class Texture2D : Texture
     {
-        Color[] m_pixels;
         byte[] m_encoded;
-        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
         public Texture2D(int width, int height) { m_width = width; m_height = height; }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { format = textureFormat; }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height) { format = textureFormat; }
-        public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "white" };
-        public static Texture2D blackTexture => new Texture2D(4, 4) { name = "black" };
-        public bool isReadable => true;
-        public int mipmapCount => 1;
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
 
         internal static Texture2D Placeholder(string name, string file)
         {
@@ -199,10 +167,9 @@ namespace UnityEngine
         public bool LoadImage(byte[] data, bool markNonReadable)
         {
             if (!ImageSize(data, out int w, out int h)) return false;
-            m_width = w; m_height = h; m_pixels = null; m_encoded = data;
+            m_width = w; m_height = h; m_encoded = data;
             return true;
         }
-        public bool LoadRawTextureData(byte[] data) => true;
         internal static bool ImageSize(byte[] d, out int w, out int h)
         {
             w = h = 0;
@@ -235,26 +202,8 @@ namespace UnityEngine
             return false;
         }
 
-        Color[] Pixels => m_pixels ?? (m_pixels = new Color[Math.Max(0, m_width * m_height)]);
         public void ReadPixels(Rect source, int destX, int destY) { }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public bool Resize(int width, int height) { m_width = width; m_height = height; m_pixels = null; return true; }
-        public bool Reinitialize(int width, int height) => Resize(width, height);
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_width && y < m_height) Pixels[y * m_width + x] = color; }
-        public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < m_width && y < m_height ? Pixels[y * m_width + x] : Color.clear;
-        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * m_width), (int)(v * m_height));
-        public void SetPixels(Color[] colors) { if (colors != null) Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-        }
-        public Color[] GetPixels() => (Color[])Pixels.Clone();
-        public void SetPixels32(Color32[] colors) => SetPixels(colors.Select(c => (Color)c).ToArray());
-        public Color32[] GetPixels32() => Pixels.Select(c => (Color32)c).ToArray();
-        public byte[] GetRawTextureData() => new byte[Math.Max(0, m_width * m_height * 4)];
         /// <summary>The image bytes loaded, or a minimal PNG header of this size.</summary>
         public byte[] EncodeToPNG()
         {
@@ -266,35 +215,19 @@ namespace UnityEngine
             b[24] = 8; b[25] = 6;
             return b;
         }
-        public byte[] EncodeToJPG() => EncodeToPNG();
-        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
     }
 
     public static class ImageConversion
     {
         public static bool LoadImage(this Texture2D tex, byte[] data) => tex.LoadImage(data);
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable) => tex.LoadImage(data, markNonReadable);
-        public static byte[] EncodeToPNG(this Texture2D tex) => tex.EncodeToPNG();
-        public static byte[] EncodeToJPG(this Texture2D tex) => tex.EncodeToJPG();
-        public static byte[] EncodeToJPG(this Texture2D tex, int quality) => tex.EncodeToJPG(quality);
     }
 
-    public enum SpriteMeshType { FullRect, Tight }
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Vector4 border { get; private set; }
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border) => Create(texture, rect, pivot, pixelsPerUnit);
+            new Sprite { rect = rect, name = texture?.name ?? "" };
         internal static Sprite Placeholder(string name, string file)
         {
             var t = Texture2D.Placeholder(name, file);

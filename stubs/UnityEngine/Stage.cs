@@ -23,17 +23,6 @@ namespace UnityEngine
             public MonoBehaviour owner; public string method; public double time; public float rate; public int frame;
         }
 
-        internal static void Clear()
-        {
-            // Everything that was in the scene now compares equal to null (statics holding it see that).
-            foreach (var g in AllObjects().ToList())
-            {
-                foreach (var c in g.m_components) c.m_destroyed = true;
-                g.m_destroyed = true;
-            }
-            s_roots.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
-        }
-
         // ------------------------------------------------------------------ traversal
         internal static IEnumerable<GameObject> AllObjects()
         {
@@ -130,15 +119,10 @@ namespace UnityEngine
         static readonly Dictionary<Type, Type> s_concrete = new Dictionary<Type, Type>
         {
             { typeof(Collider2D), typeof(BoxCollider2D) },
-            { typeof(UI.Graphic), typeof(UI.Image) }, { typeof(UI.MaskableGraphic), typeof(UI.Image) },
+            { typeof(UI.Graphic), typeof(UI.Image) },
             { typeof(UI.Selectable), typeof(UI.Button) },
             { typeof(TMPro.TMP_Text), typeof(TMPro.TextMeshProUGUI) },
-            { typeof(EventSystems.BaseInputModule), typeof(EventSystems.StandaloneInputModule) },
-            { typeof(EventSystems.PointerInputModule), typeof(EventSystems.StandaloneInputModule) },
             { typeof(EventSystems.BaseRaycaster), typeof(UI.GraphicRaycaster) },
-            { typeof(UI.LayoutGroup), typeof(UI.VerticalLayoutGroup) },
-            { typeof(UI.HorizontalOrVerticalLayoutGroup), typeof(UI.VerticalLayoutGroup) },
-            { typeof(Renderer), typeof(SpriteRenderer) },
         };
         internal static Type AutoType(Type t)
         {
@@ -155,12 +139,14 @@ namespace UnityEngine
             if (go.m_destroyed) return;
             bool active = go.activeInHierarchy;
             foreach (var c in go.m_components.ToArray())
-            {
-                if (c.m_destroyed) continue;
-                if (c is MonoBehaviour mb) Activate(mb, go.activeInHierarchy);
-                else c.SetActiveState(active);
-            }
+                if (!c.m_destroyed) Refresh(c, active);
             foreach (var child in go.m_transform.m_children.ToArray()) RefreshTree(child.m_gameObject);
+        }
+
+        internal static void Refresh(Component c, bool goActive)
+        {
+            if (c is MonoBehaviour mb) Activate(mb, goActive);
+            else c.SetActiveState(goActive);
         }
 
         internal static void Activate(MonoBehaviour mb, bool goActive)
@@ -298,7 +284,6 @@ namespace UnityEngine
             switch (y)
             {
                 case WaitForSeconds w: c.m_until = Time.s_time + w.m_Seconds; break;
-                case WaitForSecondsRealtime w: c.m_until = Time.s_time + w.waitTime; break;
                 case CustomYieldInstruction _: break;
                 case IEnumerator e:
                     var child = new Coroutine { m_owner = c.m_owner, m_routine = e };
@@ -327,7 +312,7 @@ namespace UnityEngine
             {
                 case null: return true;
                 case WaitForEndOfFrame _: return false;
-                case WaitForSeconds _: case WaitForSecondsRealtime _: return Time.s_time + 1e-6 >= c.m_until;
+                case WaitForSeconds _: return Time.s_time + 1e-6 >= c.m_until;
                 case CustomYieldInstruction cy:
                     try { return !cy.keepWaiting; } catch (Exception e) { LogException(e); Stop(c); return false; }
                 case IEnumerator _: return c.m_child == null || c.m_child.m_done;

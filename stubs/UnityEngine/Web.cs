@@ -4,39 +4,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-
-namespace UnityEngine
-{
-    public sealed class WWWForm
-    {
-        internal readonly List<Networking.IMultipartFormSection> m_sections = new List<Networking.IMultipartFormSection>();
-        bool m_binary;
-        public void AddField(string fieldName, string value) => m_sections.Add(new Networking.MultipartFormDataSection(fieldName, value ?? ""));
-        public void AddField(string fieldName, string value, Encoding e) => AddField(fieldName, value);
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public void AddBinaryData(string fieldName, byte[] contents) => AddBinaryData(fieldName, contents, "file.dat", "application/octet-stream");
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) => AddBinaryData(fieldName, contents, fileName, "application/octet-stream");
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-        {
-            m_binary = true;
-            m_sections.Add(new Networking.MultipartFormFileSection(fieldName, contents, fileName, mimeType));
-        }
-        internal bool IsMultipart => m_binary;
-        internal string UrlEncoded =>
-            string.Join("&", m_sections.Select(s => Uri.EscapeDataString(s.sectionName) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(s.sectionData))));
-        public byte[] data => Encoding.UTF8.GetBytes(UrlEncoded);
-        public Dictionary<string, string> headers => new Dictionary<string, string>
-        {
-            { "Content-Type", m_binary ? "multipart/form-data" : "application/x-www-form-urlencoded" },
-        };
-    }
-}
 
 namespace UnityEngine.Networking
 {
@@ -50,39 +22,12 @@ namespace UnityEngine.Networking
     public class MultipartFormDataSection : IMultipartFormSection
     {
         readonly string m_name, m_type; readonly byte[] m_data;
-        public MultipartFormDataSection(string name, byte[] data, string contentType) { m_name = name; m_data = data ?? new byte[0]; m_type = contentType; }
-        public MultipartFormDataSection(string name, byte[] data) : this(name, data, null) { }
-        public MultipartFormDataSection(byte[] data) : this(null, data, null) { }
-        public MultipartFormDataSection(string name, string data, Encoding encoding, string contentType) : this(name, (encoding ?? Encoding.UTF8).GetBytes(data ?? ""), contentType) { }
-        public MultipartFormDataSection(string name, string data, string contentType) : this(name, data, Encoding.UTF8, contentType) { }
-        public MultipartFormDataSection(string name, string data) : this(name, data, "text/plain; encoding=utf-8") { }
-        public MultipartFormDataSection(string data) : this(null, data) { }
+        public MultipartFormDataSection(string name, string data)
+        { m_name = name; m_data = Encoding.UTF8.GetBytes(data ?? ""); m_type = "text/plain; encoding=utf-8"; }
         public string sectionName => m_name;
         public byte[] sectionData => m_data;
         public string fileName => null;
         public string contentType => m_type;
-    }
-    public class MultipartFormFileSection : IMultipartFormSection
-    {
-        readonly string m_name, m_file, m_type; readonly byte[] m_data;
-        public MultipartFormFileSection(string name, byte[] data, string fileName, string contentType)
-        { m_name = name ?? "file"; m_data = data ?? new byte[0]; m_file = fileName ?? "file.dat"; m_type = contentType ?? "application/octet-stream"; }
-        public MultipartFormFileSection(byte[] data) : this(null, data, null, null) { }
-        public MultipartFormFileSection(string fileName, byte[] data) : this(null, data, fileName, null) { }
-        public MultipartFormFileSection(string name, string data, Encoding dataEncoding, string fileName)
-            : this(name, (dataEncoding ?? Encoding.UTF8).GetBytes(data ?? ""), fileName, "text/plain; charset=utf-8") { }
-        public MultipartFormFileSection(string data, Encoding dataEncoding, string fileName) : this(null, data, dataEncoding, fileName) { }
-        public MultipartFormFileSection(string data, string fileName) : this(null, data, null, fileName) { }
-        public string sectionName => m_name;
-        public byte[] sectionData => m_data;
-        public string fileName => m_file;
-        public string contentType => m_type;
-    }
-
-    public abstract class CertificateHandler : IDisposable
-    {
-        protected virtual bool ValidateCertificate(byte[] certificateData) => true;
-        public void Dispose() { }
     }
 
     public class UploadHandler : IDisposable
@@ -90,7 +35,6 @@ namespace UnityEngine.Networking
         internal byte[] m_data;
         public byte[] data => m_data;
         public string contentType { get; set; }
-        public float progress => 1f;
         public void Dispose() { }
     }
     public sealed class UploadHandlerRaw : UploadHandler
@@ -108,7 +52,6 @@ namespace UnityEngine.Networking
         public bool isDone => m_done;
         public virtual byte[] data => null;
         public virtual string text { get { var d = data; return d == null ? null : Decode(d); } }
-        public string error => null;
         internal static string Decode(byte[] d) =>
             d.Length >= 3 && d[0] == 0xEF && d[1] == 0xBB && d[2] == 0xBF ? Encoding.UTF8.GetString(d, 3, d.Length - 3) : Encoding.UTF8.GetString(d);
         public virtual void Dispose() { }
@@ -118,14 +61,12 @@ namespace UnityEngine.Networking
         readonly MemoryStream m_buf = new MemoryStream();
         internal override void Receive(byte[] buffer, int count) { lock (m_buf) m_buf.Write(buffer, 0, count); }
         public override byte[] data { get { lock (m_buf) return m_buf.ToArray(); } }
-        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
     }
     public sealed class DownloadHandlerTexture : DownloadHandlerBuffer
     {
         Texture2D m_tex;
         internal string m_name = "";
         public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
         /// <summary>The downloaded image (its size read from the PNG/JPEG header), or null.</summary>
         public Texture2D texture
         {
@@ -146,7 +87,6 @@ namespace UnityEngine.Networking
     {
         readonly string m_path; readonly bool m_append;
         FileStream m_file;
-        public bool removeFileOnAbort { get; set; }
         public DownloadHandlerFile(string path) : this(path, false) { }
         public DownloadHandlerFile(string path, bool append) { m_path = path; m_append = append; }
         internal override void Begin(long? length)
@@ -159,116 +99,53 @@ namespace UnityEngine.Networking
         internal override void Complete(bool ok)
         {
             m_file?.Dispose(); m_file = null;
-            if (!ok && removeFileOnAbort) try { File.Delete(m_path); } catch (Exception) { }
             base.Complete(ok);
         }
         public override string text => null;
         public override void Dispose() { m_file?.Dispose(); m_file = null; }
     }
-    public sealed class DownloadHandlerAudioClip : DownloadHandlerBuffer
-    {
-        readonly string m_url;
-        public DownloadHandlerAudioClip(string url, AudioType type) { m_url = url; }
-        public AudioClip audioClip => new AudioClip { name = Path.GetFileNameWithoutExtension(m_url ?? "") };
-        public static AudioClip GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAudioClip)?.audioClip;
-    }
 
-    public sealed class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public sealed class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public static class UnityWebRequestTexture
     {
         public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerTexture(), null);
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable) => GetTexture(uri);
-        public static UnityWebRequest GetTexture(Uri uri) => GetTexture(uri.ToString());
-    }
-    public static class UnityWebRequestMultimedia
-    {
-        public static UnityWebRequest GetAudioClip(string uri, AudioType audioType) => new UnityWebRequest(uri, "GET", new DownloadHandlerAudioClip(uri, audioType), null);
     }
 
     public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-        public const string kHttpVerbGET = "GET", kHttpVerbHEAD = "HEAD", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT",
-            kHttpVerbCREATE = "CREATE", kHttpVerbDELETE = "DELETE";
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
 
         static readonly HttpClient s_http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true, UseCookies = false, UseProxy = false })
         { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
-        readonly Dictionary<string, string> m_headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        HttpContent m_content;
         UnityWebRequestAsyncOperation m_op;
         CancellationTokenSource m_cts;
         volatile bool m_done;
         long m_received, m_expected = -1;
 
-        public UnityWebRequest() { method = kHttpVerbGET; }
-        public UnityWebRequest(string url) : this() { this.url = url; }
-        public UnityWebRequest(Uri uri) : this(uri.ToString()) { }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         { this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
 
         public string url { get; set; }
-        public Uri uri { get => new Uri(url); set => url = value.ToString(); }
         public string method { get; set; }
         /// <summary>Seconds; 0 means the stand-in's default of 10 s.</summary>
         public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public CertificateHandler certificateHandler { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
         public bool disposeCertificateHandlerOnDispose { get; set; } = true;
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; } = true;
-        public int redirectLimit { get; set; } = 32;
         public bool isDone => m_done;
-        public bool isModifiable => m_op == null;
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
         public float downloadProgress => m_done ? 1f : m_expected > 0 ? (float)Interlocked.Read(ref m_received) / m_expected : 0f;
-        public ulong downloadedBytes => (ulong)Interlocked.Read(ref m_received);
-        public float uploadProgress => m_op == null ? 0f : 1f;
-        public ulong uploadedBytes => (ulong)(uploadHandler?.data?.Length ?? 0);
-
-        public void SetRequestHeader(string name, string value) => m_headers[name] = value;
-        public string GetRequestHeader(string name) => m_headers.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => m_responseHeaders.TryGetValue(name, out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => m_done ? new Dictionary<string, string>(m_responseHeaders) : null;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Get(Uri uri) => Get(uri.ToString());
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData) { contentType = "application/octet-stream" });
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
-        public static UnityWebRequest Post(string uri, string postData) => Post(uri, postData, "application/x-www-form-urlencoded");
-        public static UnityWebRequest Post(string uri, string postData, string contentType)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(),
-                new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = contentType });
-            return r;
-        }
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            if (formData != null && formData.IsMultipart) return Post(uri, formData.m_sections);
-            return Post(uri, formData?.UrlEncoded ?? "", "application/x-www-form-urlencoded");
-        }
-        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-        {
-            var f = new WWWForm();
-            foreach (var kv in formFields) f.AddField(kv.Key, kv.Value);
-            return Post(uri, f);
-        }
         public static UnityWebRequest Post(string uri, List<IMultipartFormSection> multipartFormSections) =>
             Post(uri, multipartFormSections, GenerateBoundary());
         public static UnityWebRequest Post(string uri, List<IMultipartFormSection> multipartFormSections, byte[] boundary)
@@ -297,12 +174,7 @@ namespace UnityEngine.Networking
             var r = new System.Random();
             return Encoding.ASCII.GetBytes("----StandInBoundary" + r.Next(100000000, 999999999) + r.Next(1000, 9999));
         }
-        public static byte[] SerializeSimpleForm(Dictionary<string, string> formFields) =>
-            Encoding.UTF8.GetBytes(string.Join("&", formFields.Select(kv => Uri.EscapeDataString(kv.Key) + "=" + Uri.EscapeDataString(kv.Value))));
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
         public static void ClearCookieCache() { }
-        public static void ClearCookieCache(Uri uri) { }
 
         /// <summary>The address the request really goes to (see UNITY_WEB_HOST).</summary>
         internal static string Target(string url)
@@ -323,24 +195,22 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (m_op != null) return m_op;
-            m_op = new UnityWebRequestAsyncOperation { webRequest = this };
+            m_op = new UnityWebRequestAsyncOperation();
+            string target = Target(url);
             if (downloadHandler is DownloadHandlerTexture dt)   // named after the file in the URL (Unity leaves it empty)
-                try { dt.m_name = Path.GetFileNameWithoutExtension(new Uri(Target(url)).AbsolutePath); } catch (Exception) { }
+                try { dt.m_name = Path.GetFileNameWithoutExtension(new Uri(target).AbsolutePath); } catch (Exception) { }
             int secs = timeout > 0 ? timeout : 10;
             m_cts = new CancellationTokenSource(TimeSpan.FromSeconds(secs));
             HttpRequestMessage msg;
             try
             {
-                msg = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), Target(url));
+                msg = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), target);
                 if (uploadHandler?.data != null)
                 {
-                    m_content = new ByteArrayContent(uploadHandler.data);
-                    if (uploadHandler.contentType != null) m_content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
-                    msg.Content = m_content;
+                    var content = new ByteArrayContent(uploadHandler.data);
+                    if (uploadHandler.contentType != null) content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
+                    msg.Content = content;
                 }
-                foreach (var h in m_headers)
-                    if (!msg.Headers.TryAddWithoutValidation(h.Key, h.Value) && msg.Content != null)
-                    { msg.Content.Headers.Remove(h.Key); msg.Content.Headers.TryAddWithoutValidation(h.Key, h.Value); }
             }
             catch (Exception e)
             {
@@ -357,9 +227,6 @@ namespace UnityEngine.Networking
                     using (var resp = await s_http.SendAsync(msg, HttpCompletionOption.ResponseHeadersRead, token).ConfigureAwait(false))
                     {
                         responseCode = (long)resp.StatusCode;
-                        var heads = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                        foreach (var h in resp.Headers.Concat(resp.Content.Headers)) heads[h.Key] = string.Join(", ", h.Value);
-                        m_responseHeaders = heads;
                         m_expected = resp.Content.Headers.ContentLength ?? -1;
                         var dh = downloadHandler;
                         dh?.Begin(m_expected >= 0 ? m_expected : (long?)null);

@@ -43,13 +43,6 @@ def log(text):
     sys.stderr.flush()
 
 
-def write_file(path, text):
-    tmp = path + ".tmp"
-    with open(path + ".tmp", "w") as f:
-        f.write(text + "\n")
-    os.replace(tmp, path)
-
-
 class Board:
     def __init__(self, key, dev, hc, read_wait):
         self.key, self.dev, self.hc = key, dev, hc
@@ -204,10 +197,7 @@ def main():
         argv, child = argv[:i], argv[i + 1:]
     p = argparse.ArgumentParser(description="sensor board stand-in",
                                 usage="board.py [options] [-- CMD ARGS...]")
-    p.add_argument("--port-file", help="write the port's path to this file")
-    p.add_argument("--link", help="make this path a symbolic link to the port (e.g. run/COM3)")
     p.add_argument("--control-port", type=int, default=0, help="TCP port on 127.0.0.1 (0 = any)")
-    p.add_argument("--control-file", help="write the control port's number to this file")
     p.add_argument("--key", default="0000000000000000", help='answer to "S" (board key)')
     p.add_argument("--dev", default="500", help='answer to "Q" (board version)')
     p.add_argument("--hc", type=int, default=0, help='answer to "X" (detection count)')
@@ -221,14 +211,6 @@ def main():
     control_port = server.server_address[1]
     threading.Thread(target=server.serve_forever, daemon=True).start()
 
-    if opt.link:
-        if os.path.lexists(opt.link):
-            os.remove(opt.link)
-        os.symlink(board.path, opt.link)
-    if opt.control_file:
-        write_file(opt.control_file, str(control_port))
-    if opt.port_file:
-        write_file(opt.port_file, board.path)
     print("board: port " + board.path)
     print("board: control %d" % control_port)
     sys.stdout.flush()
@@ -260,8 +242,6 @@ def main():
         pass
     finally:
         server.server_close()
-        if opt.link and os.path.islink(opt.link):
-            os.remove(opt.link)
     return code
 
 

@@ -27,23 +27,22 @@
 #include <termios.h>
 #include <linux/serial.h>
 
-typedef int (*ioctl_fn)(int, unsigned long, ...);
+#define NEXT(name) static __typeof__(name) *real; if (!real) real = (__typeof__(name) *)dlsym(RTLD_NEXT, #name)
+#define REAL(name) char buf[PATH_MAX]; NEXT(name)
 
 /* The modem lines as the program last set them (one cabinet, one port: no per-fd state). */
 static int lines = TIOCM_DTR | TIOCM_RTS;
 
 int ioctl(int fd, unsigned long request, ...)
 {
-    static ioctl_fn real;
     va_list ap;
     void *arg;
     int rc, err;
+    NEXT(ioctl);
 
     va_start(ap, request);
     arg = va_arg(ap, void *);
     va_end(ap);
-    if (!real)
-        real = (ioctl_fn)dlsym(RTLD_NEXT, "ioctl");
 
     rc = real(fd, request, arg);
     if (rc != -1 || (errno != ENOTTY && errno != EINVAL))
@@ -94,9 +93,6 @@ static const char *drive_path(const char *path, char *buf)
             *p = '/';
     return buf;
 }
-
-#define NEXT(name) static __typeof__(name) *real; if (!real) real = (__typeof__(name) *)dlsym(RTLD_NEXT, #name)
-#define REAL(name) char buf[PATH_MAX]; NEXT(name)
 
 int stat(const char *path, struct stat *st)
 {
