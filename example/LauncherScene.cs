@@ -110,13 +110,13 @@ static class LauncherScene
         GameObject buttons = Scene.Make("Warning_BTN", panel.transform, 0, -740, 1080, 200);
         GameObject left = Pic("Left_Btn", buttons.transform, -400, 0, 160, 160, "Image/WarningPage/Arrow_Left", true);
         Pic("Left Select Image", left.transform, 0, 0, 180, 180, "Image/WarningPage/Arrow_Select").SetActive(false);
-        Txt("Text", left.transform, 0, 0, 160, 160, "<");
+        Scene.Label(left, "<");
         GameObject agree = Pic("Agree", buttons.transform, 0, 0, 420, 150, "Image/WarningPage/Agree", true);
         Pic("Agree Select Image", agree.transform, 0, 0, 440, 170, "Image/WarningPage/Agree_Select").SetActive(false);
-        Txt("Text", agree.transform, 0, 0, 420, 150, "AGREE");
+        Scene.Label(agree, "AGREE");
         GameObject right = Pic("Right_Btn", buttons.transform, 400, 0, 160, 160, "Image/WarningPage/Arrow_Right", true);
         Pic("Right Select Image", right.transform, 0, 0, 180, 180, "Image/WarningPage/Arrow_Select").SetActive(false);
-        Txt("Text", right.transform, 0, 0, 160, 160, ">");
+        Scene.Label(right, ">");
 
         // page marks: the short cycle shows three, the long one four
         Progress(panel.transform, "3 In progress", 3);
@@ -160,8 +160,8 @@ static class LauncherScene
         {
             GameObject tab = Pic(tabNames[i] + " Tab Image", tabs.transform, 0, 0, 1040, 1620, "Image/CommandPost/Tab_" + tabNames[i]);
             float x = (i - 1) * 340;
-            Txt("Text", Pic("On", tab.transform, x, 750, 330, 100, "Image/CommandPost/Tab_On"), tabNames[i].ToUpper());
-            Txt("Text", Pic("Off", tab.transform, x, 750, 330, 100, "Image/CommandPost/Tab_Off"), tabNames[i].ToUpper());
+            Scene.Label(Pic("On", tab.transform, x, 750, 330, 100, "Image/CommandPost/Tab_On"), tabNames[i].ToUpper());
+            Scene.Label(Pic("Off", tab.transform, x, 750, 330, 100, "Image/CommandPost/Tab_Off"), tabNames[i].ToUpper());
         }
         for (int i = 0; i < 3; i++)
             Box("Tab " + i, tabs.transform, (i - 1) * 340, 750, 330, 100);
@@ -190,9 +190,7 @@ static class LauncherScene
         GameObject games = Scene.Make("NetGame Object", panel.transform, 0, 0, 1000, 600);
         Pic("Mater Select Image", Pic("Mater Image", games.transform, -250, 0, 440, 560, null, true).transform, 0, 0, 460, 580, "Image/MasterCommand/Select");
         Pic("Slave Select Image", Pic("Slave Image", games.transform, 250, 0, 440, 560, null, true).transform, 0, 0, 460, 580, "Image/MasterCommand/Select");
-        GameObject back = Pic("Network Back Btn Image", panel.transform, 0, -700, 360, 130, "Image/Common/Button", true);
-        Pic("Network Back Select Image", back.transform, 0, 0, 380, 150, "Image/Common/Button_Select");
-        Txt("Text", back.transform, 0, 0, 360, 130, "BACK");
+        Button("Network Back Btn Image", panel.transform, 0, -700, 360, 130, "BACK", "Network Back Select Image", false);
     }
 
     // ---- notices (pictures)
@@ -213,11 +211,11 @@ static class LauncherScene
         Button("Back Image", p, 0, -820, 300, 130, "BACK");
     }
 
-    static GameObject Button(string name, Transform parent, float x, float y, float w, float h, string label)
+    static GameObject Button(string name, Transform parent, float x, float y, float w, float h, string label, string select = "Select Image", bool hideSelect = true)
     {
         GameObject b = Pic(name, parent, x, y, w, h, "Image/Common/Button", true);
-        Pic("Select Image", b.transform, 0, 0, w + 20, h + 20, "Image/Common/Button_Select").SetActive(false);
-        Txt("Text", b.transform, 0, 0, w, h, label);
+        Pic(select, b.transform, 0, 0, w + 20, h + 20, "Image/Common/Button_Select").SetActive(!hideSelect);
+        Scene.Label(b, label);
         return b;
     }
 
@@ -291,8 +289,8 @@ static class LauncherScene
             bars[i] = Scene.Picture(slider.gameObject, "Image/Setting/Slider_Bar", false);
             Set(page, fields[i], slider);
             Set(page, valueFields[i], Txt("Value Text", row, 390, 0, 100, 100, ""));
-            Txt("Text", Pic(string.Format("Slider {0} Down", keys[i]), row, -110, 0, 90, 90, "Image/Setting/Slider_Down", true).transform, 0, 0, 90, 90, "-");
-            Txt("Text", Pic(string.Format("Slider {0} Up", keys[i]), row, 310, 0, 90, 90, "Image/Setting/Slider_Up", true).transform, 0, 0, 90, 90, "+");
+            Scene.Label(Pic(string.Format("Slider {0} Down", keys[i]), row, -110, 0, 90, 90, "Image/Setting/Slider_Down", true), "-");
+            Scene.Label(Pic(string.Format("Slider {0} Up", keys[i]), row, 310, 0, 90, 90, "Image/Setting/Slider_Up", true), "+");
         }
         Set(page, "imageSliders", bars);
         Set(page, "m_goShotPoint", Pic("Shot Point Image", p, 0, 330, 32, 32, "Image/Setting/Shot_Point"));
@@ -316,7 +314,7 @@ static class LauncherScene
             toggles[i].graphic = Pic("Check Image", t.transform, 0, 0, 150, 90, "Image/Setting/Size_Check").GetComponent<Image>();
             toggles[i].graphic.enabled = false;
             toggles[i].group = toggleGroup;
-            sizeTexts[i] = Txt("Text", t.transform, 0, 0, 150, 90, sizes[i]);
+            sizeTexts[i] = Scene.Label(t, sizes[i]);
         }
         Set(page, "togglesScreenSize", toggles);
         Set(page, "textsScreenSize", sizeTexts);
@@ -417,23 +415,18 @@ static class LauncherScene
         panel.SetActive(true);
     }
 
-    static GameObject SensorButton(string name, Transform parent, float x, float y, string label)
-    {
-        GameObject b = Pic(name, parent, x, y, 300, 130, "Image/Common/Button", true);
-        GameObject select = Pic("Select Image", b.transform, 0, 0, 320, 150, "Image/Common/Button_Select");
-        Txt("Text", b.transform, 0, 0, 300, 130, label);
-        return select;
-    }
+    static GameObject SensorButton(string name, Transform parent, float x, float y, string label) =>
+        Button(name, parent, x, y, 300, 130, label, hideSelect: false).transform.Find("Select Image").gameObject;
 
     // ---- product registration: fields, buttons, the on-screen keyboard's keys (Key 0..32)
     static void ProductPage(Transform root)
     {
         GameObject panel = Panel("ProductUIPanel", root, "Image/Product/Background");
         Transform p = panel.transform;
-        Txt("Text", Pic("Title Register Image", p, 0, 840, 900, 120, null), "PRODUCT REGISTRATION");
-        Txt("Text", Pic("Title UnRegister Image", p, 0, 840, 900, 120, null), "PRODUCT UNREGISTRATION");
+        Scene.Label(Pic("Title Register Image", p, 0, 840, 900, 120, null), "PRODUCT REGISTRATION");
+        Scene.Label(Pic("Title UnRegister Image", p, 0, 840, 900, 120, null), "PRODUCT UNREGISTRATION");
         GameObject close = Pic("Close Btn Image", p, 440, 840, 110, 110, "Image/Common/Close", true);
-        Txt("Text", close.transform, 0, 0, 110, 110, "X");
+        Scene.Label(close, "X");
 
         GameObject login = Scene.Make("Product Login", p, 0, 0, 1080, 1920);
         Txt("Product Info Text", login.transform, 0, -150, 1000, 300, "ENTER YOUR ID, PASSWORD AND THE SERIAL NUMBER ON THE PRODUCT LABEL.");
@@ -446,7 +439,7 @@ static class LauncherScene
             GameObject b = Pic(ids[i] + " Button Image", fields.transform, 0, 150 - 150 * i, 900, 120, "Image/Product/Input", true);
             Txt("Label", b.transform, -330, 0, 220, 120, ids[i]);
             InputField f = Scene.Make(labels[i] + " InputField", b.transform, 100, 0, 640, 100).GetComponent<InputField>();
-            Txt("Text", f.transform, 0, 0, 640, 100, "");
+            Scene.Label(f.gameObject, "");
             if (i == 1) f.contentType = InputField.ContentType.Password;
             Pic(ids[i] + " Select Image", b.transform, 0, 0, 920, 140, "Image/Product/Input_Select").SetActive(false);
         }
@@ -482,13 +475,8 @@ static class LauncherScene
         result.SetActive(false);
     }
 
-    static GameObject ProductButton(string name, string select, Transform parent, float x, string label)
-    {
-        GameObject b = Pic(name, parent, x, 0, 400, 130, "Image/Common/Button", true);
-        Pic(select, b.transform, 0, 0, 420, 150, "Image/Common/Button_Select");
-        Txt("Text", b.transform, 0, 0, 400, 130, label);
-        return b;
-    }
+    static GameObject ProductButton(string name, string select, Transform parent, float x, string label) =>
+        Button(name, parent, x, 0, 400, 130, label, select, false);
 
     // ---- serial number (the keys are placed and labelled by LauncherUISerialInputPage)
     static void SerialInputPage(Transform root)
@@ -498,13 +486,13 @@ static class LauncherScene
         Txt("Title Text", p, 0, 840, 1000, 100, "SERIAL NUMBER");
         GameObject box = Pic("Serial Input Image", p, 0, 500, 960, 130, "Image/SerialInput/Input");
         InputField field = Scene.Make("Serial InputField", box.transform, 0, 0, 920, 110).GetComponent<InputField>();
-        Txt("Text", field.transform, 0, 0, 920, 110, "");
+        Scene.Label(field.gameObject, "");
         Txt("Info Text", p, 0, 220, 1000, 300, "");
         GameObject keyboard = Scene.Make("Serial Keyboard", p, 0, -300, 1000, 500);
         for (int i = 0; i < 40; i++)
         {
             GameObject key = Pic("Key " + i, keyboard.transform, 0, 0, 80, 80, "Image/SerialInput/Key", true);
-            Txt("Text", key.transform, 0, 0, 80, 80, "");
+            Scene.Label(key, "");
         }
         Pic("Qwerty Select Image", keyboard.transform, 0, 0, 80, 80, "Image/SerialInput/Key_Select");
     }
@@ -521,9 +509,7 @@ static class LauncherScene
         viewport.GetComponent<Mask>();
         ((RectTransform)Scene.Make("Item Root", viewport.transform, 0, 0, 1000, 1155).transform).pivot = new Vector2(0.5f, 1f);
         Txt("Info Text", p, 0, 30, 1000, 200, "");
-        GameObject back = Pic("Back Btn Image", p, 0, -800, 360, 130, "Image/Common/Button", true);
-        Pic("Back Select Image", back.transform, 0, 0, 380, 150, "Image/Common/Button_Select");
-        Txt("Text", back.transform, 0, 0, 360, 130, "BACK");
+        Button("Back Btn Image", p, 0, -800, 360, 130, "BACK", "Back Select Image", false);
     }
 
     // ---- notice pop-up: short (5 buttons) and long (3 buttons); child 0 of a button is its highlight
@@ -554,12 +540,8 @@ static class LauncherScene
         NoticeButton("Update Button", longButtons.transform, -210, "UPDATE");
     }
 
-    static void NoticeButton(string name, Transform parent, float x, string label)
-    {
-        GameObject b = Pic(name, parent, x, 0, 380, 130, "Image/Common/Button", true);
-        Pic("Select Image", b.transform, 0, 0, 400, 150, "Image/Common/Button_Select");
-        Txt("Text", b.transform, 0, 0, 380, 130, label);
-    }
+    static void NoticeButton(string name, Transform parent, float x, string label) =>
+        Button(name, parent, x, 0, 380, 130, label, hideSelect: false);
 
     // ---- update / wait overlay
     static void UpdatePage(Transform root)
@@ -601,12 +583,6 @@ static class LauncherScene
         t.text = text;
         t.raycastTarget = false;
         return t;
-    }
-
-    static Text Txt(string name, GameObject parent, string text)
-    {
-        RectTransform rt = (RectTransform)parent.transform;
-        return Txt(name, parent.transform, 0, 0, rt.sizeDelta.x, rt.sizeDelta.y, text);
     }
 
     // a serialized field as the scene sets it (private fields included)
