@@ -15,6 +15,12 @@ public class Cabinet
     // settings (environment) for the run, e.g. UNITY_WEB_HOST
     public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
 
+    // no network: web requests go to a port nothing listens on
+    public const string OfflineHost = "127.0.0.1:9";
+    public static Cabinet Offline() => new Cabinet { Env = { ["UNITY_WEB_HOST"] = OfflineHost } };
+    // run.sh starts the server stand-in
+    public static Cabinet Online() => new Cabinet { Env = { ["UNITY_WEB_HOST"] = "" } };
+
     static string FindRoot()
     {
         string dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -41,10 +47,10 @@ public class Cabinet
         using (var p = Process.Start(psi))
         {
             p.StandardInput.Close();
+            var output = p.StandardOutput.ReadToEndAsync();
             var err = p.StandardError.ReadToEndAsync();
-            Output = p.StandardOutput.ReadToEnd();
             if (!p.WaitForExit(120000)) p.Kill();
-            Output += err.Result;
+            Output = output.Result + err.Result;
         }
         return Output;
     }
@@ -54,6 +60,8 @@ public class Cabinet
         .Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
 
     public string[] Sounds => Regex.Matches(Output, @"\[sound\] (\S+)").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+
+    public static int Count(string text, string what) => Regex.Matches(text, Regex.Escape(what)).Count;
 
     public string ReadFile(string path) => File.ReadAllText(Path.Combine(RunDir, path));
 

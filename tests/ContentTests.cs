@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Cabinet;
 
 // The launcher's contents as the README starts it, against the server stand-in that run.sh starts
 // on 127.0.0.1 (its requests go to server.log in the run folder), with the factory's contents in
@@ -18,7 +19,6 @@ public class ContentTests
 {
     const string Launcher = "C:/FentaDor/Fentador/Launcher/";
     const string Games = "C:/FentaDor/Fentador/Games";
-    const string Offline = "127.0.0.1:9";
     const string ToCommandPost = "wait 17\nboard key S\nwait 2\n";           // the boot, AGREE on the notices
     const string ToContentManager = ToCommandPost + "board touch 980 100\nwait 0.5\nboard touch 780 540\nwait 1\n";
 
@@ -26,8 +26,7 @@ public class ContentTests
 
     static Cabinet Online(params string[] installed)
     {
-        var c = new Cabinet();
-        c.Env["UNITY_WEB_HOST"] = "";
+        var c = Cabinet.Online();
         if (installed.Length > 0)
             Install(c, installed);
         return c;
@@ -45,8 +44,6 @@ public class ContentTests
 
     static string Log(Cabinet c) => c.ReadFile("server.log");
 
-    static int Count(string text, string what) => Regex.Matches(text, Regex.Escape(what)).Count;
-
     static string[] Rows(string screen) =>
         Regex.Matches(screen, "Name Text \"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
 
@@ -59,9 +56,8 @@ public class ContentTests
     [Fact]
     public void Sensor_maths_is_unzipped_from_Resources_offline_then_updated_from_the_server_then_left_alone()
     {
-        var c = new Cabinet();
+        var c = Offline();
         string ver = Launcher + "Output/Sensor_dll/DllVer.txt";
-        c.Env["UNITY_WEB_HOST"] = Offline;
         c.Run("launcher", "wait 2\nquit\n");
         Assert.Equal("2.0.0.4", c.ReadFile(ver));
         Assert.True(new FileInfo(Path.Combine(c.RunDir, Launcher + "Output/Sensor_dll/NewMath.dll")).Length >= 50 * 1024);
@@ -87,7 +83,7 @@ public class ContentTests
 
         // offline: the name list saved from the server, the icons cached; a content installed since is new
         Install(c, "TRAINING2M");
-        c.Env["UNITY_WEB_HOST"] = Offline;
+        c.Env["UNITY_WEB_HOST"] = OfflineHost;
         c.Run("launcher", ToCommandPost + "show\nkey LeftArrow\nkey LeftArrow\nwait 0.5\nshow\nquit\n");
         var s = c.Screens;
         Assert.Equal("TRAINING II(MASTER)", Rows(s[0])[0]);   // (the order of the others varies)

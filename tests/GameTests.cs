@@ -2,6 +2,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Cabinet;
 
 // The shooting game (start: GameMainScript) as the README starts it, with the board stand-in.
 // Screen points: ready page Home 320,1660  Agree 760,1660 (two buttons); Back 200,1660  Agree
@@ -19,7 +20,6 @@ public class GameTests
     const string Again = "board touch 540 1660\nwait 0.1\nboard touch 540 1660\nwait 0.5\n";   // result Agree, ready Agree
 
     static string Repeat(string s, int n) => new StringBuilder().Insert(0, s, n).ToString();
-    static int Count(string screen, string what) => Regex.Matches(screen, Regex.Escape(what)).Count;
     static string Scores(string screen) =>
         string.Join(":", Regex.Matches(screen, @"Player\dScoreText ""(-?\d+)""").Cast<Match>().Select(m => m.Groups[1].Value));
 
@@ -221,7 +221,7 @@ public class GameTests
         result.Env["UNITY_FRAME_SLEEP_MS"] = "0";
         result.Run("game", Start + Press + Clear + "board touch 200 1660\nwait 400\necho still running\n" +
                            "board touch 200 1660\nwait 299\necho still running\nwait 2\necho not reached\n");
-        Assert.Equal(2, Regex.Matches(result.Output, "still running").Count);
+        Assert.Equal(2, Count(result.Output, "still running"));
         Assert.DoesNotContain("not reached", result.Output);
     }
 

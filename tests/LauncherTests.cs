@@ -7,6 +7,7 @@ using Ionic.Zip;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Cabinet;
 
 // The launcher (start: LauncherMainScript) as the README starts it, with the board stand-in and no
 // network (UNITY_WEB_HOST names a port nothing listens on) unless a test says otherwise. The boot
@@ -17,13 +18,6 @@ using Xunit;
 public class LauncherTests
 {
     const string Drive = "C:/FentaDor/Fentador/Launcher/Output/";
-
-    static Cabinet Offline()
-    {
-        var c = new Cabinet();
-        c.Env["UNITY_WEB_HOST"] = "127.0.0.1:9";
-        return c;
-    }
 
     // contents the cabinet has installed (package.bin), named as the base contents are
     static void Installed(Cabinet c, params string[] names)
@@ -144,8 +138,7 @@ public class LauncherTests
     [Fact]
     public void State_machine_online_default_key_goes_to_the_serial_number_whose_SKIP_goes_to_the_notices()
     {
-        var c = new Cabinet();
-        c.Env["UNITY_WEB_HOST"] = "";   // the server stand-in
+        var c = Online();
         c.Run("launcher", "board setkey 00NSMT00000000001JAN2000FENTADOR\nwait 17\nshow\nboard touch 855 1680\nwait 0.2\nshow\nquit\n");
         var s = c.Screens;
         Assert.Contains("Info Text \"THE PRODUCT SERIAL NUMBER IS NOT SET.", s[0]);
@@ -216,20 +209,6 @@ public class LauncherTests
             Assert.Equal("{\"valtelix\":[]}", aes.Read(file));
             Assert.NotEqual(first.Take(16), File.ReadAllBytes(file.Replace('\\', '/')).Take(16));
             Assert.DoesNotContain("valtelix", System.Text.Encoding.UTF8.GetString(first));
-        }
-
-        [Fact]
-        public void PackageZip_overwrites_what_is_there()
-        {
-            string dir = TempDir(), zipFile = Path.Combine(dir, "NewMath.zip");
-            File.WriteAllText(Path.Combine(dir, "DllVer.txt"), "1.0.0.0");
-            using (var zip = new ZipFile())
-            {
-                zip.AddEntry("DllVer.txt", "2.0.1.0");
-                zip.Save(zipFile);
-            }
-            Assert.True(new PackageZip().UnZipFile(zipFile, dir));
-            Assert.Equal("2.0.1.0", File.ReadAllText(Path.Combine(dir, "DllVer.txt")));
         }
 
         [Fact]

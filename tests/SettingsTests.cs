@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Cabinet;
 
 // The launcher's settings, sensor check, product registration and serial number pages, as the
 // README starts the launcher (board stand-in; no network unless a test starts the server stand-in).
@@ -16,20 +17,6 @@ public class SettingsTests
     const string ToSettings = "wait 18\nboard key S\nwait 1.5\nboard touch 980 100\nwait 0.5\n";
     const string ToSensorCheck = ToSettings + "board touch 300 1490\nwait 0.5\n";
     const string ToProduct = ToSettings + "board touch 300 540\nwait 0.5\n";
-
-    static Cabinet Offline()
-    {
-        var c = new Cabinet();
-        c.Env["UNITY_WEB_HOST"] = "127.0.0.1:9";
-        return c;
-    }
-
-    static Cabinet Online()
-    {
-        var c = new Cabinet();
-        c.Env["UNITY_WEB_HOST"] = "";   // run.sh starts the server stand-in
-        return c;
-    }
 
     static JObject Config(Cabinet c) => JObject.Parse(c.ReadFile(Drive + "config.json"));
 
