@@ -136,6 +136,19 @@ public class LauncherTests
     }
 
     [Fact]
+    public void A_board_key_other_than_the_stored_one_marks_a_copy_and_keeps_only_the_base_contents()
+    {
+        var c = Offline();
+        new GameObject("aes").AddComponent<LibAES256>().Write(c.WriteFile(Drive + "ats.bin", ""),
+            "{\"checkPcbSerial\":\"1111222233334444\",\"basepackage\":[{\"name\":\"SNIPER MISSION\"},{\"name\":\"ZEROING\"}]}");
+        c.Run("launcher", "wait 5\nquit\n");
+        JObject ats = JObject.Parse(new GameObject("aes").AddComponent<LibAES256>().Read(Path.Combine(c.RunDir, Drive + "ats.bin")));
+        Assert.True((bool)ats["copyCheck"]);
+        Assert.Equal(new[] { "ZEROING", "TARGET", "FLIPFLOP", "AIMING", "TRAINING II(SLAVE)", "TRAINING II(MASTER)" },
+                     ats["checkpackage"].Select(p => (string)p["name"]));
+    }
+
+    [Fact]
     public void State_machine_online_default_key_goes_to_the_serial_number_whose_SKIP_goes_to_the_notices()
     {
         var c = Online();
