@@ -845,6 +845,7 @@ public class GameSettingPage : Singleton<GameSettingPage>
         catch (Exception e)
         {
             UnityEngine.Debug.LogError("Failed to start process: " + e.Message);
+            Singleton<MHSerialInterface>.Instance.SetActive(true);
         }
     }
 
@@ -1191,7 +1192,7 @@ public class GameSettingPage : Singleton<GameSettingPage>
         string destinationFilePath = $@"C:/GunPower/Gunpower/FactoryReset";
         string temp = $@"C:/GunPower/Gunpower/Launcher/temp";
 
-        int exisVer = 0;
+        Version exisVer = null;
         bool isCopy = true;
 
 
@@ -1211,10 +1212,10 @@ public class GameSettingPage : Singleton<GameSettingPage>
         // so the spinner and the confirmation can proceed.
         if (resName != "")
         {
-            // Resource names are read as "FactoryReset_" plus a dotted version; dots are stripped
-            // so the version compares as one integer, e.g. "FactoryReset_1.2.3" gives 123. A name
-            // without that form makes int.Parse throw.
-            int resVer = int.Parse(resName.Replace(".", "").Replace("FactoryReset_", ""));//이름에서 . 제거
+            // Resource names are read as "FactoryReset_" plus a dotted version, compared part by
+            // part, e.g. "FactoryReset_1.2.10" is newer than 1.2.9. A name without that form makes
+            // the Version parse throw.
+            Version resVer = new Version(resName.Replace("FactoryReset_", ""));
             resName += ".zip";
 
             //FactoryReset 폴더 존재여부 탐색.
@@ -1225,19 +1226,17 @@ public class GameSettingPage : Singleton<GameSettingPage>
                     if (file.Contains("Ver"))
                     {
                         // The installed version comes from the first file whose path contains
-                        // "Ver", read as "Ver_" plus a dotted version with dots removed, so
-                        // "Ver_1.2.0" gives 120. Both sides must use the same number of parts, or
-                        // the integer comparison misorders them.
-                        exisVer = int.Parse(Path.GetFileName(file).Replace("Ver_", "").Replace(".", ""));
+                        // "Ver", read as "Ver_" plus a dotted version, e.g. "Ver_1.2.0".
+                        exisVer = new Version(Path.GetFileName(file).Replace("Ver_", ""));
                         break;
                     }
                 }
 
                 //탐색된 폴더 버전 이름 추출.
-                if (exisVer != 0)
+                if (exisVer != null)
                 {
                     // The bundled package is copied only when it is strictly newer than the
-                    // installed one. When no version file is found, exisVer stays 0 and the copy
+                    // installed one. When no version file is found, exisVer stays null and the copy
                     // always happens.
                     isCopy = resVer > exisVer ? true : false;
                 }

@@ -257,13 +257,13 @@ public class PackageManager : Singleton<PackageManager>
         if(sort == 1)//서재순
         {
             listPackageInformation.Sort((x,y)=>{
-                return y.book.CompareTo(x.book);
+                return y.book != x.book ? y.book.CompareTo(x.book) : string.Compare(x.name, y.name);
             });
         }
         else if(sort == 0)//최신순
         {
             listPackageInformation.Sort((x,y)=>{
-                return y.newGame.CompareTo(x.newGame);
+                return y.newGame != x.newGame ? y.newGame.CompareTo(x.newGame) : string.Compare(x.name, y.name);
             });  
         }
 
@@ -1764,6 +1764,7 @@ public class PackageManager : Singleton<PackageManager>
                     Singleton<LauncherUIUpdatePage>.Instance.Close();
                     Singleton<LauncherUINoticePage>.Instance.SetLastState(LauncherMainScript.eGAME_STATE);
                     Singleton<LauncherUINoticePage>.Instance.ErrorMessage(0,null);
+                    path = "";
                 }
                 
                 uwr.Dispose();
@@ -2567,7 +2568,12 @@ public class PackageManager : Singleton<PackageManager>
         
         string newDataPath = "C:\\Fentador\\Fentador\\Games";
 
-        DirectoryCopy(copyDataPath, newDataPath, true);
+        try{
+            DirectoryCopy(copyDataPath, newDataPath, true);
+        }
+        catch(Exception e){
+            Debug.LogError(e);
+        }
 
         bIsCopy = false;
     }
@@ -3611,7 +3617,8 @@ public class PackageManager : Singleton<PackageManager>
             } 
             catch
             {
-
+                Singleton<LauncherUINoticePage>.Instance.SetLastState(LauncherMainScript.eGAME_STATE);
+                Singleton<LauncherUINoticePage>.Instance.ErrorMessage(0,null);
             }
             uwr.Dispose();
         }
@@ -3913,7 +3920,7 @@ public class PackageManager : Singleton<PackageManager>
         {
             
             yield return StartCoroutine(GetOnlyLauncherVer());
-            if(int.Parse(launcherDownloadVer.Replace(".","")) > updaterVersion)
+            if(!launcherDownloadVer.Equals("") && int.Parse(launcherDownloadVer.Replace(".","")) > updaterVersion)
             {
                 StartCoroutine(GetLauncherVer());
             }
@@ -4077,7 +4084,7 @@ public class PackageManager : Singleton<PackageManager>
                 str_Internet_Check = www.downloadHandler.text;
             }
         }
-        if(str_Internet_Check == "web check ok") internetCheck = true;
+        internetCheck = str_Internet_Check == "web check ok";
     }
 
     private IEnumerator GetOnlyLauncherVer()

@@ -86,7 +86,7 @@ public class ContentTests
         c.Env["UNITY_WEB_HOST"] = OfflineHost;
         c.Run("launcher", ToCommandPost + "show\nkey LeftArrow\nkey LeftArrow\nwait 0.5\nshow\nquit\n");
         var s = c.Screens;
-        Assert.Equal("TRAINING II(MASTER)", Rows(s[0])[0]);   // (the order of the others varies)
+        Assert.Equal("TRAINING II(MASTER)", Rows(s[0])[0]);   // (the others follow by name)
         Assert.Equal(3, Rows(s[0]).Length);
         Assert.Contains("A-Z Tab Image", s[1]);
         Assert.Equal(new[] { "AIMING", "FLIPFLOP", "TRAINING II(MASTER)" }, Rows(s[1]));
