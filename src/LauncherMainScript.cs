@@ -158,7 +158,7 @@ public class LauncherMainScript : MonoBehaviour
 		}
 		
 		//서버, 로컬 버전이 다를 시 새로 덮어씀
-		if (localNewmathDllVer != null)
+		if (localNewmathDllVer != null && cloudNewmathDllVer != null)
 		{
 			isNeedUpdate = CompareVersion(localNewmathDllVer, cloudNewmathDllVer);
 		}
@@ -167,7 +167,7 @@ public class LauncherMainScript : MonoBehaviour
 		{
 			File.Delete($"C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/NewMath.dll");
 			
-			if (isInternet)
+			if (isInternet && !string.IsNullOrEmpty(newMathDownloadUrl))
 			{
 				using (UnityWebRequest www = UnityWebRequest.Get(newMathDownloadUrl))
 				{

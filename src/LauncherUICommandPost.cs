@@ -193,8 +193,9 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
             // item now in view.
             SelectItem();
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.Log(e);
         }
     }
 
@@ -1050,9 +1051,9 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
     private void SelectItem()
     {
         UnSelectItem();
-        // The item must be active, because pooled items beyond the current list are reset and may
-        // be hidden.
-        if (prefabPackageItems[nSelectItemIndex] != null && prefabPackageItems[nSelectItemIndex].gameObject.activeInHierarchy)
+        // The item must be pooled, since an empty list creates none, and active, because pooled
+        // items beyond the current list are reset and may be hidden.
+        if (nSelectItemIndex < prefabPackageItems.Count && prefabPackageItems[nSelectItemIndex] != null && prefabPackageItems[nSelectItemIndex].gameObject.activeInHierarchy)
         {
             prefabPackageItems[nSelectItemIndex].SelectItem();
         }

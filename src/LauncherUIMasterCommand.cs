@@ -213,7 +213,7 @@ public class LauncherUIMasterCommand : Singleton<LauncherUIMasterCommand>
             else if(nSelectIndex == 1)
             {
                 if (!bIsSalve)
-                    nSelectIndex--;
+                    nSelectIndex -= bIsMaster ? 1 : 2;
             }
             if(nSelectIndex < 0)
             {
@@ -226,7 +226,7 @@ public class LauncherUIMasterCommand : Singleton<LauncherUIMasterCommand>
         {
             AudioPlayer.Instance.Play("Etc", "Move");
             // Down skips a missing slave, and when it wraps past 2 it lands on 0, or on 1 if there
-            // is no master.
+            // is no master, or back on 2 if neither exists.
             nSelectIndex++;
             if (nSelectIndex == 1)
             {
@@ -237,7 +237,7 @@ public class LauncherUIMasterCommand : Singleton<LauncherUIMasterCommand>
             {
                 nSelectIndex = 0;
                 if (!bIsMaster)
-                    nSelectIndex++;
+                    nSelectIndex += bIsSalve ? 1 : 2;
             }
             SelectIndex();
             return;

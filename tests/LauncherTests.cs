@@ -93,14 +93,15 @@ public class LauncherTests
     }
 
     [Fact]
-    public void Tabs_wrap_both_ways()
+    public void Tabs_wrap_both_ways_also_with_no_content_installed()
     {
         var c = Offline();
+        c.WriteFile("C:/FentaDor/Fentador/Games/OTHER/readme.txt", "");   // no content: the list is empty
         c.Run("launcher", "wait 17\nboard key S\nwait 1.5\n" + string.Concat(Enumerable.Repeat("key RightArrow\nshow\n", 3)) +
                           string.Concat(Enumerable.Repeat("board key L\nwait 0.1\nshow\n", 3)) + "quit\n");
         string[] tabs = c.Screens.Select(x => Regex.Match(x, @"(\S+) Tab Image").Groups[1].Value).ToArray();
         Assert.Equal(new[] { "A-Z", "Recent", "Favorites", "Recent", "A-Z", "Favorites" }, tabs);
-        Assert.DoesNotContain("IndexOutOfRange", c.Output);
+        Assert.DoesNotContain("OutOfRange", c.Output);
     }
 
     [Fact]
