@@ -29,7 +29,8 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
     GameObject loading_Back_Img;
     GameObject loading_Img_Obj;
 
-    List<Coroutine> co_NoticeTexture_Internet_Check_List;
+    List<IEnumerator> co_NoticeTexture_Internet_Check_List;
+    IEnumerator co_NoticeTexture_WebRequest;
 
     // 공지사항 이미지 개수
     int notice_Num;
@@ -58,7 +59,7 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
         m_goAnnouncementUIPanel = GameObject.Find("AnnouncementUIPanel");
         m_goAnnouncementUIPanel.transform.localPosition = Vector3.zero;
 
-        co_NoticeTexture_Internet_Check_List = new List<Coroutine>();
+        co_NoticeTexture_Internet_Check_List = new List<IEnumerator>();
 
         // 로딩 타임 아웃 시간
         loading_TimeOut_Num = 7.0f;
@@ -101,6 +102,7 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
     {
         texture_RawImg.texture = null;
         notice_Texture2D_List.Clear();
+        toggle_Index = 0;
     }
 
     public void SetActive(bool bIsActive)
@@ -121,6 +123,7 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
         // the texture list are never filled.
         if (Singleton<LauncherUICommandPost>.Instance.b_Internet_Check == false)
         {
+            b_Internet_Check = false;
             loading_Back_Img.SetActive(false);
 
             // 공지사항 개수
@@ -185,8 +188,8 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
             // out about every 2 seconds (at 0, 2, 4, 6 s) while earlier ones may still be pending.
             if ((int)time_Cnt % 2 == 0 && b_Time_Check == false)
             {
-                co_NoticeTexture_Internet_Check_List.Add(
-                StartCoroutine(InternetCheck(uri)));
+                co_NoticeTexture_Internet_Check_List.Add(InternetCheck(uri));
+                StartCoroutine(co_NoticeTexture_Internet_Check_List[co_NoticeTexture_Internet_Check_List.Count - 1]);
 
                 b_Time_Check = true;
             }
@@ -198,13 +201,15 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
 
             if (b_Internet_Check == true)
             {
-                // Stops the checks still running so a late reply cannot set the flag again.
+                // Stops the checks still running so a late reply cannot set the flag again, and
+                // disposes their requests (a stopped routine never leaves its using block).
                 for (int ii = 0; ii < co_NoticeTexture_Internet_Check_List.Count; ii++)
                 {
                     StopCoroutine(co_NoticeTexture_Internet_Check_List[ii]);
+                    ((System.IDisposable)co_NoticeTexture_Internet_Check_List[ii]).Dispose();
                 }
 
-                StartCoroutine(AnnouncementTextureWebRequest());
+                StartCoroutine(co_NoticeTexture_WebRequest = AnnouncementTextureWebRequest());
                 yield break;
             }
 
@@ -217,6 +222,7 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
         for (int ii = 0; ii < co_NoticeTexture_Internet_Check_List.Count; ii++)
         {
             StopCoroutine(co_NoticeTexture_Internet_Check_List[ii]);
+            ((System.IDisposable)co_NoticeTexture_Internet_Check_List[ii]).Dispose();
         }
 
 
@@ -293,6 +299,12 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
         try_Again_TXT_Obj.SetActive(false);
 
         Init_List();
+
+        // Back stops every routine in the middle of its request; the requests are disposed here.
+        for (int ii = 0; ii < co_NoticeTexture_Internet_Check_List.Count; ii++)
+            ((System.IDisposable)co_NoticeTexture_Internet_Check_List[ii]).Dispose();
+        if (co_NoticeTexture_WebRequest != null)
+            ((System.IDisposable)co_NoticeTexture_WebRequest).Dispose();
 
         InputDisplay.Instance.Clear();
 

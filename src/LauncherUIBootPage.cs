@@ -94,6 +94,7 @@ public class LauncherUIBootPage : Singleton<LauncherUIBootPage>
         imageLine.fillAmount = 0.0f;
 
         m_goMessagePanel = GameObject.Find("Popup Message Panel");
+        SensorErrorImage = m_goMessagePanel.GetComponent<Image>();
 
         m_AvailableText = GameObject.Find("Available Text");
 

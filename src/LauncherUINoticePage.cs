@@ -246,8 +246,8 @@ public class LauncherUINoticePage : Singleton<LauncherUINoticePage>
             return;
         }
 
-        // Select handling depends on nSelectType. Type 4 fires 10 and then falls through to the
-        // long or short two-button handling below.
+        // Select handling depends on nSelectType. Types 0, 3 and 4 are handled here; the
+        // two-button types go on to the long or short handling below.
         if (keys.CompareTo("S") == 0)
         {
             if (nSelectType == 0)
@@ -279,6 +279,7 @@ public class LauncherUINoticePage : Singleton<LauncherUINoticePage>
             {
                 AudioPlayer.Instance.Play("Etc", "Button");
                 OnCallbackRetEnded?.Invoke(10);
+                return;
             }
             // Update Notice
             if (bIsLongTextBox)

@@ -97,9 +97,9 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
         
         var registration = ATSConfig.Instance.GetValueBool("registration");
         var skipNotice = ATSConfig.Instance.GetValueBool("skipNotice");
-        // True when registration is off and skipNotice is off, or registration is on and
-        // skipNotice is on; this picks the shorter three-page cycle.
-        regiOrSkip = !registration == skipNotice;
+        // True when registration is on or skipNotice is on; this picks the shorter three-page
+        // cycle.
+        regiOrSkip = registration || skipNotice;
         for (int i = 0; i < m_goWarningRootObject.transform.childCount; i++)
             m_agoWarningObjects[i].SetActive(false);
 

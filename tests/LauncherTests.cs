@@ -42,6 +42,7 @@ public class LauncherTests
         Assert.Contains("Ver Text \"VER : 1.0.0\"", s[1]);
         Assert.InRange(Fill(s[1]), 0.1f, 0.3f);
         Assert.Contains("WarningPanel", s[2]);
+        Assert.Contains("4 In progress", s[2]);   // unregistered: the long cycle
         Assert.DoesNotContain("BootPanel", s[2]);
         Assert.Equal("Opening_BGM", c.Sounds[0]);
         Assert.Contains("[board] <- Q", c.Output);
