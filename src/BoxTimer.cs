@@ -27,15 +27,13 @@ public class BoxTimer : Singleton<BoxTimer>
     }
 
     /// <summary>
-    /// A click-started run turns off the "UP" display, so StopBoxTimer then simply hides the text.
+    /// A click-started run turns off the "UP" display, so StopBoxTimer then simply hides the text;
+    /// a normal start turns it on again.
     /// </summary>
     public void StartBoxTimer(bool bIsClickRun = false)
     {
         bIsRunLock = bIsClickRun;
-        if (bIsClickRun)
-        {
-            bUseUp = false;
-        }
+        bUseUp = !bIsClickRun;
         // A new enumerator is made on each start, and StopBoxTimer stops only the most recent one.
         m_ieTimer = TimerRun();
 
@@ -82,8 +80,8 @@ public class BoxTimer : Singleton<BoxTimer>
         m_txTimer.color = HexToColor("D1D1D1FF");
         while (true)
         {
-            // The int overload excludes the upper bound, so this yields 0 to 4.
-            int nIntempTime = Random.Range(0, 5);
+            // The int overload excludes the upper bound, so this yields 0 to 5.
+            int nIntempTime = Random.Range(0, 6);
             // A repeat of the last value retries at once without waiting, so the square moves
             // every 0.1 s.
             if (m_nPreviousTime != nIntempTime)

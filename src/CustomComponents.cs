@@ -18,12 +18,16 @@ public class CustomDropdown : Dropdown
         eventData.Use();
     }
 
+    // The base click handler calls the base Show, not this class's, so a click comes here.
+    public override void OnPointerClick(PointerEventData eventData)
+    {
+        Show();
+    }
+
     public void Show()
     {
-        base.Show();
-
         // TryGetComponent keeps repeated Show calls from adding a second IgnorePointerEnter to the
-        // same toggle.
+        // same toggle. The toggles get it before base.Show copies the template into the list.
         foreach (Toggle tog in template.GetComponentsInChildren<Toggle>(true))
         {
             if (tog.TryGetComponent(out IgnorePointerEnter _) == false)
@@ -31,6 +35,8 @@ public class CustomDropdown : Dropdown
                 tog.gameObject.AddComponent<IgnorePointerEnter>();
             }
         }
+
+        base.Show();
     }
 }
 

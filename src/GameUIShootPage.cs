@@ -575,6 +575,8 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 				if ( objAnimInfo[0].clip.name.Contains("GamePersonalTarget_HighLight") )
 				{
 					DecreaseChance();
+					GameDataPlayer.fHitBullet++;
+					totalRoundHitBulletCount++;
 
 					if ( playerTurn == 1 )
 					{
@@ -616,11 +618,13 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 					}
 
 					// CreateHighLight leaves goCurHighLight null when neither neutral tiles nor
-					// rival tiles remain, so the round ends at once instead of waiting for chances
-					// to run out.
+					// rival tiles remain, so the round and its turn end at once instead of waiting
+					// for chances to run out.
 					if ( goCurHighLight == null )
 					{
 						Debug.Log("타겟이 없어 종료");
+						StopCorRound();
+						m_bIsRound = false;
 						RoundCheck();
 					}
 
@@ -1078,9 +1082,9 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
 		int nLayerNo = 0;
 		int nTypeNo = 14;
-		int nTotalBulletCount = totalRoundHitBulletCount;
-		int nTotalHitCount = totalRoundMissBulletCount;
-		int nTotalMissCount = totalMissTargetCount;
+		int nTotalBulletCount = totalRoundHitBulletCount + totalRoundMissBulletCount + totalMissTargetCount;
+		int nTotalHitCount = totalRoundHitBulletCount;
+		int nTotalMissCount = totalRoundMissBulletCount + totalMissTargetCount;
 		float nTotalTouchCount = GameDataPlayer.fTotalBulletCount;
 		float fTotalPunishTime = GameDataPlayer.fTotalTime;
 		float fTotalRecordTime = m_fScoreTime;

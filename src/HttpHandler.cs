@@ -103,7 +103,7 @@ public class HttpHandler : Singleton<HttpHandler>
 
 	/// <summary>
 	/// Hands a game's result to the billing program: one line appended to its result file, e.g.
-	/// "game14,0,83456,1,&lt;local data&gt;,0;14;0;3;1;12;83456;83456;1". Each record is its fields joined
+	/// "game14,0,83456,1,&lt;local data&gt;,0;14;4;3;1;12;83456;83456;1". Each record is its fields joined
 	/// by ';', records after the fifth field, newest first.
 	/// </summary>
 	public void SendDataServer(string strGame, float fScore, int nPlayTime, int nPlayer, BetterList<float[]> listRecords)

@@ -13,18 +13,18 @@ public class IEnumerators : Singleton<IEnumerators>
     }
 
     /// <summary>
-    /// fFade is used both as the wait between steps and as the alpha removed per step; for 0.5
-    /// seconds it is about 0.0078, so 128 steps of about 7.8 ms each.
+    /// fFade is the alpha removed per second, taken off each frame by the frame's time; for 0.5
+    /// seconds it is 2, so a mark of alpha 1 is gone after half a second.
     /// </summary>
     public IEnumerator FadeOutCoroutine(GameObject Obj, float fSeconds)
     {
-        float fFade = 1f / 255f / fSeconds;
+        float fFade = 1f / fSeconds;
 
         Color objColor;
 
         while(true)
         {
-            yield return new WaitForSeconds(fFade);
+            yield return null;
 
             // The object may already be gone through Clear or a page Release, so the coroutine
             // stops without touching it.
@@ -34,7 +34,7 @@ public class IEnumerators : Singleton<IEnumerators>
             }
             
             objColor = Obj.GetComponent<Image>().color;
-            objColor.a = objColor.a - fFade;
+            objColor.a = objColor.a - fFade * Time.deltaTime;
             Obj.GetComponent<Image>().color = objColor;
 
             if (objColor.a <= 0)

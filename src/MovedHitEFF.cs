@@ -98,7 +98,7 @@ public class MovedHitEFF : MonoBehaviour {
         objHIT.GetComponent<TextMeshProUGUI>().text = num.ToString();
         if (objHIT.GetComponent<TextMeshProUGUI>().color.a < 1)
         {
-            objHIT.GetComponent<TextMeshProUGUI>().color += new Color(0, 0, 0, 1);
+            objHIT.GetComponent<TextMeshProUGUI>().color += new Color(0, 0, 0, 1 - color.a);
         }
         if (isMovingText)
         {
@@ -124,7 +124,7 @@ public class MovedHitEFF : MonoBehaviour {
         objHIT.GetComponent<TextMeshProUGUI>().color = color;
         if (objHIT.GetComponent<TextMeshProUGUI>().color.a < 1)
         {
-            objHIT.GetComponent<TextMeshProUGUI>().color += new Color(0, 0, 0, 1);
+            objHIT.GetComponent<TextMeshProUGUI>().color += new Color(0, 0, 0, 1 - color.a);
         }
         if (isMovingText)
         {

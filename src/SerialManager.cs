@@ -58,8 +58,8 @@ public class SerialManager : MonoBehaviour
     private event OnCallbackKeypad CallbackKeypadBegan;
     private event OnCallbackError CallbackErrorEnded;
     /// <summary>
-    /// A duplicate instance is destroyed, but the rest of Awake still runs for it, so serial setup
-    /// and coroutines start again.
+    /// A duplicate instance is destroyed and returns at once, so serial setup and coroutines are
+    /// not started again.
     /// </summary>
     private void Awake()
     {
@@ -71,6 +71,7 @@ public class SerialManager : MonoBehaviour
         else if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         #endregion
 
@@ -79,6 +80,12 @@ public class SerialManager : MonoBehaviour
         StartCoroutine(CoProcSensor());
         StartCoroutine(CoProcKeypad());
         StartCoroutine(CoProcError());
+    }
+
+    // serial is static and outlives this object, so its handler goes with the object.
+    private void OnDestroy()
+    {
+        serial.onCallbackTest -= Serial_onCallbackTest;
     }
 
     IEnumerator CoProcSensor()

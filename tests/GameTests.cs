@@ -181,14 +181,23 @@ public class GameTests
     {
         var c = new Cabinet();
         c.WriteFile("C:/FentaDor/Fentador/Launcher/Output/config.json", "{\"nMoSize\":24}");
-        c.Run("game", Start + Press + "show\n" + Repeat(Miss, 3) + Over + "show\n" + Press + "show\nquit\n");
+        // red takes three highlights, blue loses three own tiles, red takes the last three: the
+        // round ends on the last tile and the next one waits for red's press
+        c.Run("game", Start + Press + "show\nboard touch 540 820\nwait 0.3\nboard touch 252 820\nwait 0.3\nboard touch 540 1312\n" +
+                      Over + "show\n" + Press + "show\nwait 0.3\nboard touch 396 738\nwait 0.3\nboard touch 396 1066\nwait 0.3\nboard touch 684 738\n" +
+                      Over + Press + "board touch 828 820\nwait 0.3\nboard touch 828 984\nwait 0.3\nboard touch 684 1066\nwait 0.3\n" +
+                      "board key S\nwait 3.5\nshow\nquit\n");
         var s = c.Screens;
         Assert.Contains("Background_24", s[0]);
         Assert.Equal(18, Count(s[0], "TargetPlate"));
         Assert.Equal("9:9", Scores(s[0]));
         Assert.Equal(3, Count(s[0], "Chance(Clone)"));
         Assert.Contains("P2Text", s[1]);
+        Assert.Equal("12:6", Scores(s[1]));
         Assert.Equal(3, Count(s[2], "Chance(Clone)"));
+        Assert.Equal("18:0", Scores(s[3]));
+        Assert.Contains("CurRound [red3r]", s[3]);
+        Assert.DoesNotContain("P2Text", s[3]);
     }
 
     [Fact]

@@ -25,10 +25,12 @@ public class TargetAppTests
     public void Page1_board_touches_act_after_a_fifth_of_a_second_and_mouse_clicks_are_ignored()
     {
         var c = new Cabinet();
-        c.Run("target", "wait 1\nclick 320 1460\nwait 0.5\nboard touch 100 300\nwait 0.1\nshow\nboard touch 760 1460\nwait 0.1\necho still running\nwait 0.2\necho not reached\n");
+        c.Run("target", "wait 1\nclick 320 1460\nwait 0.5\nboard touch 100 300\nwait 0.1\nshow\nwait 0.5\nshow\nboard touch 760 1460\nwait 0.1\necho still running\nwait 0.2\necho not reached\n");
         var s = c.Screens;
         Assert.Contains("Btn_Ready", s[0]);
         Assert.Contains("Bullet(Clone) [Bullet] (alpha", s[0]);
+        // the mark fades out in its half second
+        Assert.DoesNotContain("Bullet(Clone)", s[1]);
         Assert.Equal(new[] { "eUI_SOUND_MISS" }, c.Sounds);
         Assert.Contains("still running", c.Output);
         Assert.DoesNotContain("not reached", c.Output);
