@@ -6,7 +6,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 // Runs a program with the README's start command (./run.sh) in a fresh run folder and gives
-// back what it printed: the screens, the sounds, the stand-ins' lines.
+// back what it printed: the screens, the sounds, the stand-ins' lines. Test classes that also use
+// the engine stand-in in-process (its state is static, for one thread) share the collection
+// "in-process engine", so that they never run at the same time.
 public class Cabinet
 {
     public static readonly string Root = FindRoot();

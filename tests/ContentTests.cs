@@ -15,6 +15,7 @@ using static Cabinet;
 // The cabinet is unregistered. Screen points: command post rows from 540,380 every 165, notice
 // banner 470,100, settings icon 980,100; settings: ONLINE UPDATE 300,400, CONTENT MANAGEMENT
 // 780,540, CP 780,1660; content manager BACK 540,1760; long notice UPDATE 330,1540.
+[Collection("in-process engine")]
 public class ContentTests
 {
     const string Launcher = "C:/FentaDor/Fentador/Launcher/";

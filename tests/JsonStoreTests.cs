@@ -5,7 +5,7 @@ using Xunit;
 
 // The JSON stores the programs read their settings through: MHJsonParser over System.Net.Json,
 // and the cabinet's settings file (Config).
-[Collection("working folder")]
+[Collection("in-process engine")]
 public class JsonStoreTests
 {
     readonly MHJsonParser parser = SingletonA<MHJsonParser>.Instance;

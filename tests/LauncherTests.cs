@@ -15,6 +15,7 @@ using static Cabinet;
 // Screen points: notices < 140,1700  AGREE 540,1700  > 940,1700; command post: notice banner
 // 470,100, settings icon 980,100, rows from 540,380 every 165; settings: CP 780,1660, SENSOR CHECK
 // 300,1490; serial number: SKIP 855,1680.
+[Collection("in-process engine")]
 public class LauncherTests
 {
     const string Drive = "C:/FentaDor/Fentador/Launcher/Output/";
@@ -177,7 +178,7 @@ public class LauncherTests
     }
 
     // What the launcher's jobs rest on, in-process.
-    [Collection("working folder")]
+    [Collection("in-process engine")]
     public class Parts
     {
         static string TempDir()

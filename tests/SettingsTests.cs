@@ -9,6 +9,7 @@ using static Cabinet;
 // The launcher's settings, sensor check, product registration and serial number pages, as the
 // README starts the launcher (board stand-in; no network unless a test starts the server stand-in).
 // The screen points are the README's ("The launcher's input").
+[Collection("in-process engine")]
 public class SettingsTests
 {
     const string Drive = "C:/FentaDor/Fentador/Launcher/Output/";
