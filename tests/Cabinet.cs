@@ -67,6 +67,13 @@ public class Cabinet
 
     public string ReadFile(string path) => File.ReadAllText(Path.Combine(RunDir, path));
 
+    // the launcher's cipher (a component: only for the "in-process engine" collection)
+    static LibAES256 s_aes;
+    public static LibAES256 Aes => s_aes ?? (s_aes = new UnityEngine.GameObject("aes").AddComponent<LibAES256>());
+
+    // a file the launcher keeps encrypted (ats.bin, package.bin), relative to the run folder
+    public string ReadEncrypted(string path) => Aes.Read(Path.Combine(RunDir, path));
+
     // a file the run folder holds before the start (path relative to it)
     public string WriteFile(string path, string text)
     {
@@ -75,4 +82,6 @@ public class Cabinet
         File.WriteAllText(file, text);
         return file;
     }
+
+    public void WriteEncrypted(string path, string json) => Aes.Write(WriteFile(path, ""), json);
 }

@@ -23,8 +23,6 @@ public class ContentTests
     const string ToCommandPost = "wait 17\nboard key S\nwait 2\n";           // the boot, AGREE on the notices
     const string ToContentManager = ToCommandPost + "board touch 980 100\nwait 0.5\nboard touch 780 540\nwait 1\n";
 
-    static readonly LibAES256 aes = new GameObject("aes").AddComponent<LibAES256>();
-
     static Cabinet Online(params string[] installed)
     {
         var c = Cabinet.Online();
@@ -41,8 +39,6 @@ public class ContentTests
             p.WaitForExit();
     }
 
-    static void Encrypted(Cabinet c, string path, string json) => aes.Write(c.WriteFile(path, ""), json);
-
     static string Log(Cabinet c) => c.ReadFile("server.log");
 
     static string[] Rows(string screen) =>
@@ -50,7 +46,7 @@ public class ContentTests
 
     // the names in the launcher's encrypted package list (package.bin)
     static string[] Packages(Cabinet c) =>
-        JObject.Parse(aes.Read(Path.Combine(c.RunDir, Launcher + "Output/package.bin")))["valtelix"].Select(p => (string)p["name"]).ToArray();
+        JObject.Parse(c.ReadEncrypted(Launcher + "Output/package.bin"))["valtelix"].Select(p => (string)p["name"]).ToArray();
 
     // ------------------------------------------------------------------ the jobs
 
@@ -211,7 +207,7 @@ public class ContentTests
     public void Only_a_content_of_the_base_list_starts_another_gets_the_not_registered_notice()
     {
         var c = Online("TARGET", "SNIPER");
-        Encrypted(c, Launcher + "Output/ats.bin", "{\"checkpackage\":[{\"name\":\"SNIPER MISSION\"}]}");
+        c.WriteEncrypted(Launcher + "Output/ats.bin", "{\"checkpackage\":[{\"name\":\"SNIPER MISSION\"}]}");
         c.Run("launcher", ToCommandPost + "show\nboard touch 540 380\nwait 0.5\nshow\nboard key S\nwait 0.5\nboard touch 540 545\nwait 0.5\nshow\nquit\n");
         var s = c.Screens;
         Assert.Equal(new[] { "SNIPER MISSION", "TARGET" }, Rows(s[0]));
@@ -228,7 +224,7 @@ public class ContentTests
         c.Run("launcher", ToCommandPost + "board key D\nboard key D\nboard key M\nwait 0.5\nquit\n");
         string file = Path.Combine(c.RunDir, Launcher + "Output/package.bin");
         Assert.DoesNotContain("valtelix", File.ReadAllText(file));
-        Assert.True((bool)JObject.Parse(aes.Read(file))["valtelix"].Single(p => (string)p["name"] == "ZEROING")["book"]);
+        Assert.True((bool)JObject.Parse(Aes.Read(file))["valtelix"].Single(p => (string)p["name"] == "ZEROING")["book"]);
 
         c.Run("launcher", ToCommandPost + "show\nkey LeftArrow\nwait 0.3\nkey LeftArrow\nwait 0.3\nkey LeftArrow\nwait 0.5\nshow\nquit\n");
         var s = c.Screens;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Ionic.Zip;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 using Xunit;
 using static Cabinet;
 
@@ -25,8 +24,7 @@ public class LauncherTests
     {
         var list = new JArray(names.Select(n => new JObject { { "name", n }, { "package", $"C:\\FentaDor\\FentaDor\\Games\\{n}\\{n}\\{n}.exe" },
                                                               { "ver", "1.0.0.0" }, { "book", false }, { "new", false } }));
-        string file = c.WriteFile(Drive + "package.bin", "");
-        new GameObject("aes").AddComponent<LibAES256>().Write(file, new JObject { { "valtelix", list } }.ToString());
+        c.WriteEncrypted(Drive + "package.bin", new JObject { { "valtelix", list } }.ToString());
     }
 
     static float Fill(string screen) => float.Parse(Regex.Match(screen, @"Line Image \S+ \(fill ([0-9.]+)\)").Groups[1].Value, CultureInfo.InvariantCulture);
@@ -142,10 +140,9 @@ public class LauncherTests
     public void A_board_key_other_than_the_stored_one_marks_a_copy_and_keeps_only_the_base_contents()
     {
         var c = Offline();
-        new GameObject("aes").AddComponent<LibAES256>().Write(c.WriteFile(Drive + "ats.bin", ""),
-            "{\"checkPcbSerial\":\"1111222233334444\",\"basepackage\":[{\"name\":\"SNIPER MISSION\"},{\"name\":\"ZEROING\"}]}");
+        c.WriteEncrypted(Drive + "ats.bin", "{\"checkPcbSerial\":\"1111222233334444\",\"basepackage\":[{\"name\":\"SNIPER MISSION\"},{\"name\":\"ZEROING\"}]}");
         c.Run("launcher", "wait 5\nquit\n");
-        JObject ats = JObject.Parse(new GameObject("aes").AddComponent<LibAES256>().Read(Path.Combine(c.RunDir, Drive + "ats.bin")));
+        JObject ats = JObject.Parse(c.ReadEncrypted(Drive + "ats.bin"));
         Assert.True((bool)ats["copyCheck"]);
         Assert.Equal(new[] { "ZEROING", "TARGET", "FLIPFLOP", "AIMING", "TRAINING II(SLAVE)", "TRAINING II(MASTER)" },
                      ats["checkpackage"].Select(p => (string)p["name"]));
@@ -188,8 +185,6 @@ public class LauncherTests
             return dir;
         }
 
-        readonly LibAES256 aes = new GameObject("aes").AddComponent<LibAES256>();
-
         [Fact]
         public void ATSConfig_adds_what_is_missing_keeps_what_is_there_and_saves()
         {
@@ -198,12 +193,12 @@ public class LauncherTests
             try
             {
                 string file = "C:/FentaDor/Fentador/Launcher/Output/ats.bin";
-                aes.Write(file, "{\"joystick\":true,\"checkpackage\":[{\"name\":\"SNIPER MISSION\"}]}");
+                Aes.Write(file, "{\"joystick\":true,\"checkpackage\":[{\"name\":\"SNIPER MISSION\"}]}");
                 ATSConfig ats = SingletonA<ATSConfig>.Instance;
                 Assert.True(ats.GetValueBool("joystick"));
                 Assert.False(ats.GetValueBool("registration"));
                 Assert.Equal("", ats.GetValueString("checkPcbSerial"));
-                JObject saved = JObject.Parse(aes.Read(file));
+                JObject saved = JObject.Parse(Aes.Read(file));
                 Assert.Equal(new[] { "SNIPER MISSION", "ZEROING", "TARGET", "FLIPFLOP", "AIMING", "TRAINING II(SLAVE)", "TRAINING II(MASTER)" },
                              saved["checkpackage"].Select(p => (string)p["name"]));
                 Assert.Equal(6, ((JArray)saved["basepackage"]).Count);
@@ -219,10 +214,10 @@ public class LauncherTests
         public void LibAES256_reads_back_what_it_wrote_under_a_fresh_IV()
         {
             string file = Path.Combine(TempDir(), "Output\\package.bin");
-            aes.Write(file, "{\"valtelix\":[]}");
+            Aes.Write(file, "{\"valtelix\":[]}");
             byte[] first = File.ReadAllBytes(file.Replace('\\', '/'));
-            aes.Write(file, "{\"valtelix\":[]}");
-            Assert.Equal("{\"valtelix\":[]}", aes.Read(file));
+            Aes.Write(file, "{\"valtelix\":[]}");
+            Assert.Equal("{\"valtelix\":[]}", Aes.Read(file));
             Assert.NotEqual(first.Take(16), File.ReadAllBytes(file.Replace('\\', '/')).Take(16));
             Assert.DoesNotContain("valtelix", System.Text.Encoding.UTF8.GetString(first));
         }

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 using Xunit;
 using static Cabinet;
 
@@ -21,7 +20,7 @@ public class SettingsTests
 
     static JObject Config(Cabinet c) => JObject.Parse(c.ReadFile(Drive + "config.json"));
 
-    static JObject Ats(Cabinet c) => JObject.Parse(new GameObject("aes").AddComponent<LibAES256>().Read(Path.Combine(c.RunDir, Drive + "ats.bin")));
+    static JObject Ats(Cabinet c) => JObject.Parse(c.ReadEncrypted(Drive + "ats.bin"));
 
     static string Shots(params int[] masks) => string.Concat(masks.Select(m => $"board shot {m}\n"));
 
