@@ -1955,7 +1955,7 @@ public class PackageManager : Singleton<PackageManager>
     {  
         if(!_bIsFactoryReset)
         {
-            Singleton<LauncherUIUpdatePage>.Instance.SetText((string)null,1);
+            Singleton<LauncherUIUpdatePage>.Instance.SetText(null,1);
                                
         }
 
@@ -3470,10 +3470,10 @@ public class PackageManager : Singleton<PackageManager>
             GetGameThumbnail(listPackageInstallInformation[i].name,false);
         }
     }
-    public void RemoveItem(string name,string package,bool @remove = false)
+    public void RemoveItem(string name,string package,bool remove = false)
     {
         JArray jArrayData = jObjectUserData["item"] as JArray;
-        if(@remove)
+        if(remove)
         {
             for(int i = jArrayData.Count - 1; i >= 0; i--)
             {
