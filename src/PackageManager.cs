@@ -485,16 +485,16 @@ public class PackageManager : Singleton<PackageManager>
         for(int i = 0; i< listPackageInformation.Count;i++)
         {
             string game = listPackageInformation[i].name;
-            bool bIsMatch = true;
+            bool remove = true;
             for(int j = 0; j<jArrayList.Count;j++)
             {
                 if(((string)jArrayList[j]["name"]).Equals(game))
                 {
-                    bIsMatch = false;
+                    remove = false;
                     break;
                 }
             }
-            if(bIsMatch)
+            if(remove)
             {
                 removeGames.Add(game);
             }
@@ -524,17 +524,17 @@ public class PackageManager : Singleton<PackageManager>
         for(int i = 0; i < jArrayList.Count; i++)
         {
             string game = ((string)jArrayList[i]["name"]);
-            bool matchGame = true;
+            bool listAdd = true;
             for(int j = 0; j< listPackageInformation.Count;j++)
             {
                 if(game.Equals(listPackageInformation[j].name))
                 {
-                    matchGame = false;
+                    listAdd = false;
                     break;
                 }
             }
-            if(matchGame){
-                PackageInformation list = new PackageInformation
+            if(listAdd){
+                PackageInformation item = new PackageInformation
                 {
                     name = (string)jArrayList[i]["name"],
                     package = (string)jArrayList[i]["package"],
@@ -543,7 +543,7 @@ public class PackageManager : Singleton<PackageManager>
                     newGame = (bool)jArrayList[i]["new"]
                 };
 
-                listPackageInformation.Add(list);
+                listPackageInformation.Add(item);
             }
         }
         
@@ -3416,24 +3416,24 @@ public class PackageManager : Singleton<PackageManager>
             for(int i = 0; i < jArrayData.Count; i++)
             {
                 string game = ((string)jArrayData[i]["name"]);
-                bool matchGame = true;
+                bool listAdd = true;
                 for(int j = 0; j< listPackageInstallInformation.Count;j++)
                 {
                     if(listPackageInstallInformation[j].name.Equals(game))
                     {
-                        matchGame = false;
+                        listAdd = false;
                         break;
                     }
                 }
-                if(matchGame){
-                    PackageInstallInformation list = new PackageInstallInformation
+                if(listAdd){
+                    PackageInstallInformation item = new PackageInstallInformation
                     {
                         name = (string)jArrayData[i]["name"],
                         package = (string)jArrayData[i]["package"],
                         install = (bool)jArrayData[i]["install"]
                     };
 
-                    listPackageInstallInformation.Add(list);
+                    listPackageInstallInformation.Add(item);
                 }
             }
         }
@@ -3441,14 +3441,14 @@ public class PackageManager : Singleton<PackageManager>
         {
             for(int i = 0; i < jArrayData.Count; i++)
             {
-                PackageInstallInformation list = new PackageInstallInformation
+                PackageInstallInformation item = new PackageInstallInformation
                 {
                     name = (string)jArrayData[i]["name"],
                     package = (string)jArrayData[i]["package"],
                     install = (bool)jArrayData[i]["install"]
                 };
 
-                listPackageInstallInformation.Add(list);
+                listPackageInstallInformation.Add(item);
             }
 
         }
