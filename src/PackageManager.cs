@@ -1983,14 +1983,14 @@ public class PackageManager : Singleton<PackageManager>
         
         if(packageZip != null)
         {
-            string currentExitFolder = string.Format(@"C:\Fentador\Fentador\Patches{0}",
+            string extractFolder = string.Format(@"C:\Fentador\Fentador\Patches{0}",
             package.Substring(package.LastIndexOf('\\')).Replace(".zip",""));
 
 
             string gamePath = string.Format(@"C:\Fentador\Fentador\Games{0}{0}",
             package.Substring(package.LastIndexOf('\\')).Replace(".zip",""));
 
-            if(packageZip.UnZipFile(package,currentExitFolder,gamePath))
+            if(packageZip.UnZipFile(package,extractFolder,gamePath))
             {
                 // Success
                 GetInstallSuccess("Success");    
@@ -2597,20 +2597,20 @@ public class PackageManager : Singleton<PackageManager>
 
     private void RemoveAllIcon()
     {
-        string data_json_path;
+        string iconFolder;
 
         if(Application.platform == RuntimePlatform.Android)
         {
-            data_json_path = "/storage/emulated/0/Android/data/com.fentador.smt/Icon/";
+            iconFolder = "/storage/emulated/0/Android/data/com.fentador.smt/Icon/";
         }
         else
         {
-            data_json_path = MHFileManager.PathForDocumentsFile("Icon/");
+            iconFolder = MHFileManager.PathForDocumentsFile("Icon/");
         }
 
         try{
             
-            Directory.Delete(data_json_path, true);
+            Directory.Delete(iconFolder, true);
             Debug.LogError("Output/Icon Remove Ok");
         }
         catch(Exception e){
@@ -3344,18 +3344,18 @@ public class PackageManager : Singleton<PackageManager>
 
     private void OnInstallDataSave(string v)
     {
-        string jPath = @"C:/FentaDor/Fentador/Launcher/thumbnail/thumbnail.bin";
+        string installDataPath = @"C:/FentaDor/Fentador/Launcher/thumbnail/thumbnail.bin";
         
         MHFileManager.CreateDirectory("thumbnail");
 
-        Singleton<LibAES256>.Instance.Write(jPath,v);
+        Singleton<LibAES256>.Instance.Write(installDataPath,v);
     }
     private string OnInstallDataLoad()
     {
-        string jPath = @"C:/FentaDor/Fentador/Launcher/thumbnail/thumbnail.bin";
-        if(File.Exists(jPath))
+        string installDataPath = @"C:/FentaDor/Fentador/Launcher/thumbnail/thumbnail.bin";
+        if(File.Exists(installDataPath))
         {
-            return Singleton<LibAES256>.Instance.Read(jPath);
+            return Singleton<LibAES256>.Instance.Read(installDataPath);
         }
         else
         {
@@ -3737,9 +3737,9 @@ public class PackageManager : Singleton<PackageManager>
         if(Directory.Exists(path))
         {
             string[] filenames = Directory.GetFiles(path);
-            foreach(string bakdir in filenames)
+            foreach(string filename in filenames)
             {
-                File.Delete(bakdir);
+                File.Delete(filename);
             }
         }
     }
