@@ -2540,9 +2540,8 @@ public class PackageManager : Singleton<PackageManager>
 
     private IEnumerator PackageReset()
     {
-        string data_json_path = jPath;
         try{
-            File.Delete(data_json_path);
+            File.Delete(jPath);
             Debug.LogError("package Remove Ok");
         }
         catch(Exception e){
@@ -3643,8 +3642,7 @@ public class PackageManager : Singleton<PackageManager>
             bool matchGame = false;
             for(int j = 0; j < listPackageInformation.Count; j++)
             {
-                string list = listPackageInformation[j].name;
-                if(game.Equals(list))
+                if(game.Equals(listPackageInformation[j].name))
                 {
                     matchGame = true;
                     break;
@@ -3656,8 +3654,7 @@ public class PackageManager : Singleton<PackageManager>
 
             for(int j = 0; j < listPackageInstallInformation.Count; j++)
             {
-                string list = listPackageInstallInformation[j].name;
-                if(game.Equals(list))
+                if(game.Equals(listPackageInstallInformation[j].name))
                 {
                     listPackageInstallInformation[j].install = matchGame;
                     break;
