@@ -1939,9 +1939,9 @@ public class PackageManager : Singleton<PackageManager>
         StartCoroutine(SortPackageList(sortIndex));
     }
 
-    private IEnumerator ListRefresh(float dealy, bool checkPackage = true)
+    private IEnumerator ListRefresh(float delay, bool checkPackage = true)
     {
-        yield return new WaitForSeconds(dealy);
+        yield return new WaitForSeconds(delay);
         
         if(checkPackage){
             CheckPackage();
@@ -2400,19 +2400,19 @@ public class PackageManager : Singleton<PackageManager>
         if(Application.platform == RuntimePlatform.Android && uri.Contains("R_"))
         {
             string fileName = Path.GetFileNameWithoutExtension(uri);
-            string k = "";
+            string typeSuffix = "";
             switch(SingletonA<Config>.Instance.GetValueInt("type"))
             {    
                 case 3: 
-                    k = "24";
+                    typeSuffix = "24";
                     break;
                 case 5:
-                    k = "32";
+                    typeSuffix = "32";
                     break;
             }
             string nFileName = fileName.Replace
             (
-                ver,string.Format("{0}_{1}",ver,k)
+                ver,string.Format("{0}_{1}",ver,typeSuffix)
             );
             uri = uri.Replace(fileName,nFileName);            
         }
@@ -4265,8 +4265,8 @@ public class PackageManager : Singleton<PackageManager>
             try{
                 List<string> launcherVer = 
                 updateFilesList.Select(filename => ExtractVersionFromFilename(filename).Replace(".","")).ToList<string>();
-                int num = launcherVer.Select(version => Convert.ToInt32(version)).Max();
-                int searchspot = launcherVer.IndexOf( num.ToString());
+                int highestVer = launcherVer.Select(version => Convert.ToInt32(version)).Max();
+                int searchspot = launcherVer.IndexOf( highestVer.ToString());
                 newLauncher = updateFilesList[searchspot];
             }
             catch(Exception){
