@@ -695,18 +695,18 @@ public class LauncherMainScript : MonoBehaviour
 			}
 			case GAME_STATE.BOOT:
 			{
-				int num11 = Singleton<LauncherUIBootPage>.Instance.Proc();
-				if (num11 == 1)
+				int nProcBoot = Singleton<LauncherUIBootPage>.Instance.Proc();
+				if (nProcBoot == 1)
 				{
 					eGAME_STATE = GAME_STATE.WARNING;
 					Singleton<LauncherUIBootPage>.Instance.Close();
 					Singleton<LauncherUIWarningPage>.Instance.StartShow();
 				}
-				else if (num11 == 2)
+				else if (nProcBoot == 2)
 				{
 					eGAME_STATE = GAME_STATE.END;
 				}
-				else if (num11 == 3)
+				else if (nProcBoot == 3)
 				{
 					eGAME_STATE = GAME_STATE.SERIALINPUT;
 					Singleton<LauncherUIBootPage>.Instance.Close();
@@ -717,15 +717,15 @@ public class LauncherMainScript : MonoBehaviour
 			}
 			case GAME_STATE.WARNING:
 			{
-				int num12 = Singleton<LauncherUIWarningPage>.Instance.Proc();
-				if (num12 == 1)
+				int nProcWarning = Singleton<LauncherUIWarningPage>.Instance.Proc();
+				if (nProcWarning == 1)
 				{
 					yield return new WaitForSeconds(1f);
 					eGAME_STATE = GAME_STATE.COMMANDPOST;
 					Singleton<LauncherUIWarningPage>.Instance.Close();
 					Singleton<LauncherUICommandPost>.Instance.StartShow();
 				}
-				else if (num12 == 2)
+				else if (nProcWarning == 2)
 				{
 					eGAME_STATE = GAME_STATE.END;
 				}
@@ -733,24 +733,24 @@ public class LauncherMainScript : MonoBehaviour
 			}
 			case GAME_STATE.COMMANDPOST:
 			{
-				int num9 = Singleton<LauncherUICommandPost>.Instance.Proc();
-				if (num9 == 1)
+				int nProcCommandPost = Singleton<LauncherUICommandPost>.Instance.Proc();
+				if (nProcCommandPost == 1)
 				{
 					eGAME_STATE = GAME_STATE.SETTING;
 					Singleton<LauncherUICommandPost>.Instance.Close();
 					Singleton<LauncherUISettingPage>.Instance.StartShow();
 				}
-				else if (num9 == 2)
+				else if (nProcCommandPost == 2)
 				{
 					eGAME_STATE = GAME_STATE.END;
 				}
-				else if (num9 == 3)
+				else if (nProcCommandPost == 3)
 				{
 					eGAME_STATE = GAME_STATE.ANNOUNCEMENT;
 					Singleton<LauncherUICommandPost>.Instance.Close();
 					Singleton<LauncherUIAnnouncementPage>.Instance.StartShow();
 				}
-				else if (num9 == 10)
+				else if (nProcCommandPost == 10)
 				{
 					eGAME_STATE = GAME_STATE.MASTERCOMMAND;
 					Singleton<LauncherUICommandPost>.Instance.SetActive(false);
@@ -759,8 +759,8 @@ public class LauncherMainScript : MonoBehaviour
 			}
 			case GAME_STATE.ANNOUNCEMENT:
 			{
-				int num10 = Singleton<LauncherUIAnnouncementPage>.Instance.Proc();
-				if (num10 == 2)
+				int nProcAnnouncement = Singleton<LauncherUIAnnouncementPage>.Instance.Proc();
+				if (nProcAnnouncement == 2)
 				{
 					eGAME_STATE = GAME_STATE.COMMANDPOST;
 					Singleton<LauncherUIAnnouncementPage>.Instance.Close();
@@ -770,8 +770,8 @@ public class LauncherMainScript : MonoBehaviour
 			}
 			case GAME_STATE.MASTERCOMMAND:
 			{
-				int num8 = Singleton<LauncherUIMasterCommand>.Instance.Proc();
-				if (num8 == 2)
+				int nProcMasterCommand = Singleton<LauncherUIMasterCommand>.Instance.Proc();
+				if (nProcMasterCommand == 2)
 				{
 					eGAME_STATE = GAME_STATE.COMMANDPOST;
 					Singleton<LauncherUIMasterCommand>.Instance.Close();
@@ -781,24 +781,24 @@ public class LauncherMainScript : MonoBehaviour
 			}
 			case GAME_STATE.SETTING:
 			{
-				int num6 = Singleton<LauncherUISettingPage>.Instance.Proc();
-				if (num6 == 1)
+				int nProcSetting = Singleton<LauncherUISettingPage>.Instance.Proc();
+				if (nProcSetting == 1)
 				{
 					eGAME_STATE = GAME_STATE.COMMANDPOST;
 					Singleton<LauncherUISettingPage>.Instance.Close();
 					Singleton<LauncherUICommandPost>.Instance.SetActive(true);
 				}
-				else if (num6 == 2)
+				else if (nProcSetting == 2)
 				{
 					eGAME_STATE = GAME_STATE.END;
 				}
-				else if (num6 == 3)
+				else if (nProcSetting == 3)
 				{
 					eGAME_STATE = GAME_STATE.SENSORCHECK;
 					Singleton<LauncherUISettingPage>.Instance.Close();
 					Singleton<LauncherUISensorPage>.Instance.StartShow();
 				}
-				else if (num6 == 11)
+				else if (nProcSetting == 11)
 				{
 					eGAME_STATE = GAME_STATE.PRODUCT;
 					Singleton<LauncherUISettingPage>.Instance.SetActive(false, GAME_STATE.NONE);
@@ -806,7 +806,7 @@ public class LauncherMainScript : MonoBehaviour
 					Singleton<LauncherUIProductPage>.Instance.ProductRegister(true);
 					Singleton<LauncherUISettingPage>.Instance.SetProc(0);
 				}
-				else if (num6 == 12)
+				else if (nProcSetting == 12)
 				{
 					eGAME_STATE = GAME_STATE.PRODUCT;
 					Singleton<LauncherUISettingPage>.Instance.SetActive(false, GAME_STATE.NONE);
@@ -814,7 +814,7 @@ public class LauncherMainScript : MonoBehaviour
 					Singleton<LauncherUIProductPage>.Instance.ProductRegister(false);
 					Singleton<LauncherUISettingPage>.Instance.SetProc(0);
 				}
-				else if (num6 == 13)
+				else if (nProcSetting == 13)
 				{
 					eGAME_STATE = GAME_STATE.PACKAGEMANAGER;
 					Singleton<LauncherUISettingPage>.Instance.Close();
@@ -847,8 +847,8 @@ public class LauncherMainScript : MonoBehaviour
 			}
 			case GAME_STATE.PACKAGEMANAGER:
 			{
-				int num5 = Singleton<LauncherUIPackageManagerPage>.Instance.Proc();
-				if (num5 == 1)
+				int nProcPackageManager = Singleton<LauncherUIPackageManagerPage>.Instance.Proc();
+				if (nProcPackageManager == 1)
 				{
 					eGAME_STATE = GAME_STATE.SETTING;
 					Singleton<LauncherUIPackageManagerPage>.Instance.Close();
