@@ -370,7 +370,7 @@ public class LauncherMainScript : MonoBehaviour
 	private void Awake()
 	{
 		Screen.SetResolution(1080, 1920, true);
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		Application.runInBackground = false;
 		strOS = "1";
 		SingletonA<MHAlwaysOnTop>.Instance.BringWindowToTop();
