@@ -422,7 +422,7 @@ public class LauncherMainScript : MonoBehaviour
 		Singleton<MHSerialInterface>.Instance.StartA();
 		Singleton<MHSerialInterface>.Instance.SetCallbackTouchEnded(OnTouchesEndedPort);
 		Singleton<MHSerialInterface>.Instance.SetCallbackKeypadBegan(OnKeypadBegan);
-		SingletonA<AudioPlayer>.Instance.SetBGMVolume((float)SingletonA<Config>.Instance.GetValueInt("bgmvolume") * 0.01f);
+		SingletonA<AudioPlayer>.Instance.SetBGMVolume(SingletonA<Config>.Instance.GetValueInt("bgmvolume") * 0.01f);
 		eGAME_STATE = GAME_STATE.PORTOPEN;
 		Singleton<LauncherUIBootPage>.Instance.SetCallbackJsonData();
 		Singleton<LauncherUIProductPage>.Instance.SetCallbackKeyRecv();
