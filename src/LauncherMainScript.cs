@@ -165,7 +165,7 @@ public class LauncherMainScript : MonoBehaviour
 		
 		if (isNeedUpdate)
 		{
-			File.Delete($"C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/NewMath.dll");
+			File.Delete("C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/NewMath.dll");
 			
 			if (isInternet && !string.IsNullOrEmpty(newMathDownloadUrl))
 			{
@@ -181,7 +181,7 @@ public class LauncherMainScript : MonoBehaviour
 					else
 					{
 						byte[] zipBytes = www.downloadHandler.data;
-						string zipFilePath = $"{outputDir}/{"NewMath.zip"}";
+						string zipFilePath = $"{outputDir}/NewMath.zip";
 
 						File.WriteAllBytes(zipFilePath, zipBytes);
 
