@@ -89,8 +89,7 @@ public class LauncherUIBootPage : Singleton<LauncherUIBootPage>
         sprites[4] = Resources.Load<Sprite>("Image/Opening/Opening_Title_27");
         sprites[5] = Resources.Load<Sprite>("Image/Opening/Opening_Title_32");
 
-        int nvl = Config.Instance.GetValueInt("type");
-        image.sprite = sprites[nvl];
+        image.sprite = sprites[Config.Instance.GetValueInt("type")];
         imageLine.fillAmount = 0.0f;
 
         m_goMessagePanel = GameObject.Find("Popup Message Panel");
