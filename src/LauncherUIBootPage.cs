@@ -160,10 +160,10 @@ public class LauncherUIBootPage : Singleton<LauncherUIBootPage>
     /// </summary>
     IEnumerator LoopTransformImage()
     {
-        float _temp = 14.2f;
-        while (_temp > 0)
+        float fRemainTime = 14.2f;
+        while (fRemainTime > 0)
         {
-            _temp -= Time.deltaTime;
+            fRemainTime -= Time.deltaTime;
 
             if (imageLine.fillAmount < 1.0f)
             {
