@@ -53,23 +53,23 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
         m_goAgreeButton = warningBtn.transform.Find("Agree").gameObject;
         selectAgree = m_goAgreeButton.transform.Find("Agree Select Image").gameObject;
 
-        for (int childSize = 0; childSize < m_goWarningRootObject.transform.childCount; childSize++)
+        for (int i = 0; i < m_goWarningRootObject.transform.childCount; i++)
         {
-            m_agoWarningObjects[childSize] = m_goWarningRootObject.transform.Find("Warning_" + childSize).gameObject;
+            m_agoWarningObjects[i] = m_goWarningRootObject.transform.Find("Warning_" + i).gameObject;
         }
         threeProgress = m_goWarningPanel.transform.Find("3 In progress").gameObject;
         threeProgressBars = new GameObject[threeProgress.transform.childCount];
-        for (int childSize = 0; childSize < threeProgress.transform.childCount; childSize++)
+        for (int i = 0; i < threeProgress.transform.childCount; i++)
         {
             // Progress bars are numbered from 1, e.g. child index 0 is "Progress_1".
-            threeProgressBars[childSize] = threeProgress.transform.Find("Progress_" + (childSize + 1)).gameObject;
+            threeProgressBars[i] = threeProgress.transform.Find("Progress_" + (i + 1)).gameObject;
         }
 
         fourProgress = m_goWarningPanel.transform.Find("4 In progress").gameObject;
         fourProgressBars = new GameObject[fourProgress.transform.childCount];
-        for (int childSize = 0; childSize < fourProgress.transform.childCount; childSize++)
+        for (int i = 0; i < fourProgress.transform.childCount; i++)
         {
-            fourProgressBars[childSize] = fourProgress.transform.Find("Progress_" + (childSize + 1)).gameObject;
+            fourProgressBars[i] = fourProgress.transform.Find("Progress_" + (i + 1)).gameObject;
         }
 
         selectedSprite = Resources.Load<Sprite>("Image/WarningPage/Warning_Selected");
