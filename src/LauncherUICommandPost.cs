@@ -1352,16 +1352,16 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
     /// The state change is delayed by 3s. Each call restarts the timer, so only the last call
     /// within that window takes effect.
     /// </summary>
-    public void DelayPackageCheck(bool v, string p = null)
+    public void DelayPackageCheck(bool start, string txt = null)
     {
         if (coCheckTimer != null)
         {
             StopCoroutine(coCheckTimer);
         }
-        coCheckTimer = StartCoroutine(CheckTimer(3.0f, v, p));
+        coCheckTimer = StartCoroutine(CheckTimer(3.0f, start, txt));
     }
 
-    private IEnumerator CheckTimer(float time, bool v, string p)
+    private IEnumerator CheckTimer(float time, bool start, string txt)
     {
         float ftime = 0f;
         while (ftime < time)
@@ -1369,7 +1369,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
             ftime += Time.deltaTime;
             yield return null;
         }
-        PackageCheck(v, p);
+        PackageCheck(start, txt);
         yield break;
     }
 
