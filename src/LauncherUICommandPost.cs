@@ -775,10 +775,10 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
             // parsed as the tab number. A name without a second numeric token throws.
             if (me.name.Contains("Tab"))
             {
-                var hashtag = me.name.Split(' ');
+                var nameParts = me.name.Split(' ');
                 SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
                 StartCoroutine(SingletonA<InputDisplay>.Instance.HideObjcet(wait));
-                nSelectTabIndex = int.Parse(hashtag[1]);
+                nSelectTabIndex = int.Parse(nameParts[1]);
                 nSelectItemIndex = 0;
                 nLastTopIndex = 0;
                 nLastBottomIndex = 8;
