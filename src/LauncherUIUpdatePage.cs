@@ -143,7 +143,7 @@ public class LauncherUIUpdatePage : Singleton<LauncherUIUpdatePage>
         if (!m_goWaitpage.activeSelf)
         {
             StartShow();
-            infoText.text = tempStr;
+            infoText.text = lastInfoText;
         }
 
         // type 0 starts a package and remembers its name; types 1 to 3 reuse that name for
@@ -151,30 +151,30 @@ public class LauncherUIUpdatePage : Singleton<LauncherUIUpdatePage>
         if (type == 0)
         {
             infoText.text = $"{strTexts[3]} {text} {strTexts[4]}";
-            tempPackageStr = text;
-            tempStr = infoText.text;
+            packageName = text;
+            lastInfoText = infoText.text;
         }
         else if (type == 1)
         {
-            infoText.text = $"{tempPackageStr} {strTexts[7]}";
-            tempStr = infoText.text;
+            infoText.text = $"{packageName} {strTexts[7]}";
+            lastInfoText = infoText.text;
         }
         else if (type == 2)
         {
-            infoText.text = $"{tempPackageStr} {strTexts[6]}";
-            tempStr = infoText.text;
+            infoText.text = $"{packageName} {strTexts[6]}";
+            lastInfoText = infoText.text;
         }
         else if (type == 3)
         {
-            infoText.text = $"{tempPackageStr} {strTexts[8]}";
-            tempStr = infoText.text;
+            infoText.text = $"{packageName} {strTexts[8]}";
+            lastInfoText = infoText.text;
             downloadCompleted = true;
         }
     }
 
-    private string tempStr = "";
+    private string lastInfoText = "";
 
-    private string tempPackageStr = "";
+    private string packageName = "";
 
     public void CheckMessage()
     {
@@ -209,7 +209,7 @@ public class LauncherUIUpdatePage : Singleton<LauncherUIUpdatePage>
         if (!m_goWaitpage.activeSelf)
         {
             StartShow();
-            infoText.text = tempStr;
+            infoText.text = lastInfoText;
         }
     }
 
