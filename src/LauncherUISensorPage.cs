@@ -381,11 +381,11 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
     }
 
     /// <summary>
-    /// k is a bit mask of the sensors that reported this shot. It is turned into a zero-padded
-    /// binary string whose last character is bit 0. Examples: k = 5 gives "101", then 101, then
-    /// "0101"; k = 15 gives "1111".
+    /// sensorMask is a bit mask of the sensors that reported this shot. It is turned into a
+    /// zero-padded binary string whose last character is bit 0. Examples: sensorMask = 5 gives
+    /// "101", then 101, then "0101"; sensorMask = 15 gives "1111".
     /// </summary>
-    public void SetSensorChecker(int k)
+    public void SetSensorChecker(int sensorMask)
     {
         if (gameState != GAMESTATE.GAMESTATE_SHOOTING)
             return;
@@ -393,15 +393,15 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
         int a = 0;
         string bin = "";
 
-        // The condition is never false for small a. The loop ends only through the k <= 0 break,
-        // after one pass per binary digit.
+        // The condition is never false for small a. The loop ends only through the sensorMask <= 0
+        // break, after one pass per binary digit.
         while (a < a + 1)
         {
-            if (k <= 0)
+            if (sensorMask <= 0)
                 break;
 
-            bin = (k % 2) + bin;
-            k = k / 2;
+            bin = (sensorMask % 2) + bin;
+            sensorMask = sensorMask / 2;
         }
 
         // The binary digits are read as a decimal number only so that D4 can pad them with leading
