@@ -406,8 +406,7 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
 
         // The binary digits are read as a decimal number only so that D4 can pad them with leading
         // zeros to four characters.
-        int c = int.Parse("0" + bin);
-        string hitResult = string.Format("{0:D4}", c);
+        string hitResult = string.Format("{0:D4}", int.Parse("0" + bin));
         listHitResult.Add(hitResult);
         SingletonA<AudioPlayer>.Instance.Play("Etc", "Hit", false);
 
