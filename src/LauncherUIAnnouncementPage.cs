@@ -496,9 +496,7 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
     IEnumerator AnnouncementTextureWebRequest()
     {
         // url 공지사항 기본 주소
-        string baseUrl = "";
-
-        baseUrl = "https://launcher-server.example/smt/notice/Notice";
+        string baseUrl = "https://launcher-server.example/smt/notice/Notice";
 
         // 공지사항 이미지 개수
         notice_Num = 0;
@@ -506,8 +504,7 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
         // 공지사항 목록을 읽어온 경우
         while (true)
         {
-            string url;
-            url = baseUrl + notice_Num + ".png";// Notice0.png / Notice1.png / Notice2.png / ... Notice5.png
+            string url = baseUrl + notice_Num + ".png";// Notice0.png / Notice1.png / Notice2.png / ... Notice5.png
 
             using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(url))
             {
