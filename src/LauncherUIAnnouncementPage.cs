@@ -557,8 +557,6 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
         announcementNum_Left_Txt.text = (toggle_Index + 1).ToString();
     }
 
-    public LauncherUIAnnouncementPage() { }
-
 
     public int Proc()
     {
