@@ -474,7 +474,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 		int nNowBulletNumber = (int)GameDataPlayer.fBulletCount - 1 - (int)GameDataPlayer.fMouseBulletCount; // -1 : 0부터 시작 시키기 위해서, -fMouseBulletCount : 마우스 클릭 수 만큼 빼서 탄환 숨김 기능을 구현
 		if ( show )
 		{
-			MHGameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, (Vector2)new Vector2((fPointX - Screen.width / 2) * magicValue, (fPointY - Screen.height / 2) * magicValue));
+			MHGameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * magicValue, (fPointY - Screen.height / 2) * magicValue));
 		}
 
 		// Any shot while the menu is spread folds it back; a hit on the menu button itself then
@@ -1769,7 +1769,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
 		rtfScoreDisplayRedBar.sizeDelta = barWidth;
 
-		float iconHalfWidth = (float)SCORE_DISPLAY_BAR_WIDTH / 2;
+		float iconHalfWidth = SCORE_DISPLAY_BAR_WIDTH / 2;
 		rtfScoreDisplayIcon.anchoredPosition = Vector2.right * (barWidth.x - iconHalfWidth);
 	}
 
