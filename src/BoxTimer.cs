@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public class BoxTimer : Singleton<BoxTimer>
 {
     private Text m_txTimer;
-    private int m_nPreviousTime = 0;
+    private int m_nPreviousPosition = 0;
     private IEnumerator m_ieTimer;
 
     /// <summary>
@@ -81,14 +81,14 @@ public class BoxTimer : Singleton<BoxTimer>
         while (true)
         {
             // The int overload excludes the upper bound, so this yields 0 to 5.
-            int nIntempTime = Random.Range(0, 6);
+            int nPosition = Random.Range(0, 6);
             // A repeat of the last value retries at once without waiting, so the square moves
             // every 0.1 s.
-            if (m_nPreviousTime != nIntempTime)
+            if (m_nPreviousPosition != nPosition)
             {
-                m_nPreviousTime = nIntempTime;
+                m_nPreviousPosition = nPosition;
 
-                switch (nIntempTime)
+                switch (nPosition)
                 {
                     case 0:
                         m_txTimer.text = "■       ";
