@@ -355,11 +355,11 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 		m_goShootPanel.SetActive(bIsActive);
 	}
 
-	public void Close(bool colse = false)
+	public void Close(bool bHidePanel = false)
 	{
 		SingletonA<GameUINotifyPage>.Instance.SetActive(false);
 		m_bIsRound = false;
-		if ( colse )
+		if ( bHidePanel )
 		{
 			SetActive(false);
 		}
@@ -466,7 +466,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 		// Canvas units per screen pixel; the bullet mark is placed relative to the screen centre.
 		// Example: canvas 1080 wide on a 540 px screen gives 2, so a shot at x 370 lands at (370 -
 		// 270) * 2 = 200.
-		float magicValue = m_tfCanvas.rect.width / Screen.width;
+		float fCanvasScale = m_tfCanvas.rect.width / Screen.width;
 		GameDataPlayer.fBulletCount++;
 
 		// Zero-based index of this bullet among the marks that hide on a timer; shots made while
@@ -474,7 +474,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 		int nNowBulletNumber = (int)GameDataPlayer.fBulletCount - 1 - (int)GameDataPlayer.fMouseBulletCount; // -1 : 0부터 시작 시키기 위해서, -fMouseBulletCount : 마우스 클릭 수 만큼 빼서 탄환 숨김 기능을 구현
 		if ( show )
 		{
-			MHGameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * magicValue, (fPointY - Screen.height / 2) * magicValue));
+			MHGameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fCanvasScale, (fPointY - Screen.height / 2) * fCanvasScale));
 		}
 
 		// Any shot while the menu is spread folds it back; a hit on the menu button itself then
@@ -1631,16 +1631,16 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 		CreateHighLight();
 	}
 
-	IEnumerator PressButtonWindow(bool _type, int player)
+	IEnumerator PressButtonWindow(bool bShow, int player)
 	{
 		Transform tfP1TurnText = goPressButtonPanel.transform.Find("P1Text");
 		Transform tfP2TurnText = goPressButtonPanel.transform.Find("P2Text");
 
 		Transform lineMask = goPressButtonPanel.transform.Find("Line Mask");
 
-		goPressButtonPanel.SetActive(_type);
+		goPressButtonPanel.SetActive(bShow);
 
-		if ( _type )
+		if ( bShow )
 		{
 			isPressButtonAudio = true;
 
@@ -1648,7 +1648,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 			{
 				if ( tfP1TurnText )
 				{
-					tfP1TurnText.gameObject.SetActive(_type);
+					tfP1TurnText.gameObject.SetActive(bShow);
 				}
 
 				if ( tfP2TurnText )
@@ -1660,7 +1660,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 			{
 				if ( tfP2TurnText )
 				{
-					tfP2TurnText.gameObject.SetActive(_type);
+					tfP2TurnText.gameObject.SetActive(bShow);
 				}
 
 				if ( tfP1TurnText )
