@@ -383,9 +383,9 @@ public class GameUIResultPage : SingletonA<GameUIResultPage>
     /// true rotates Back by 180 degrees around Y and moves the buttons onto the shoot panel (mode
     /// 5). false restores both and resets the code to 0.
     /// </summary>
-    public void ChangeButton(bool v)
+    public void ChangeButton(bool bOnShootPanel)
     {
-        if (v)
+        if (bOnShootPanel)
         {
             m_transBackImage.Rotate(backVector);
             m_goThreeBtn.transform.SetParent(Singleton<GameUIShootPage>.Instance.m_goShootPanel.transform);
