@@ -50,7 +50,7 @@ public class GameUINotifyPage : SingletonA<GameUINotifyPage>
 		m_goNotifyObject.SetActive(false);
 	}
 
-	public void SetNotifyText(string sNotifyText, bool type)
+	public void SetNotifyText(string sNotifyText, bool bIsActive)
 	{
 		GameObject goGameObject;
 		goGameObject = MHGameObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
@@ -58,7 +58,7 @@ public class GameUINotifyPage : SingletonA<GameUINotifyPage>
 		{
 			return;
 		}
-		goGameObject.SetActive(type);
+		goGameObject.SetActive(bIsActive);
 
 		MHGameObjectManager.ChildDisable(m_goNotifyObject, goGameObject.name);
 	}
@@ -67,7 +67,7 @@ public class GameUINotifyPage : SingletonA<GameUINotifyPage>
 	/// Unlike SetNotifyText, this leaves sibling children as they are, so several layers can be
 	/// shown together.
 	/// </summary>
-	public void SetNotifyTextLayer(string sNotifyText, bool type)
+	public void SetNotifyTextLayer(string sNotifyText, bool bIsActive)
 	{
 		GameObject goGameObject;
 		goGameObject = MHGameObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
@@ -75,14 +75,14 @@ public class GameUINotifyPage : SingletonA<GameUINotifyPage>
 		{
 			return;
 		}
-		goGameObject.SetActive(type);
+		goGameObject.SetActive(bIsActive);
 	}
 
 	/// <summary>
 	/// Toggles one named grandchild under the matched child. A missing grandchild is skipped, but
 	/// ChildDisable still runs.
 	/// </summary>
-	public void SetNotifyChildText(string sNotifyText, string sNotifyChildName, bool type)
+	public void SetNotifyChildText(string sNotifyText, string sNotifyChildName, bool bIsActive)
 	{
 		GameObject goGameObject;
 		goGameObject = MHGameObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
@@ -91,10 +91,10 @@ public class GameUINotifyPage : SingletonA<GameUINotifyPage>
 			return;
 		}
 
-		Transform _temptr = goGameObject.transform.Find(sNotifyChildName);
-		if (_temptr)
+		Transform tfChild = goGameObject.transform.Find(sNotifyChildName);
+		if (tfChild)
 		{
-			_temptr.gameObject.SetActive(type);
+			tfChild.gameObject.SetActive(bIsActive);
 		}
 
 		MHGameObjectManager.ChildDisable(m_goNotifyObject, goGameObject.name);
