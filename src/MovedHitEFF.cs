@@ -20,9 +20,9 @@ public class MovedHitEFF : MonoBehaviour {
         isMovingText = false;
         t = 0f;
         objHIT = (RectTransform)transform;
-        RectTransform m_rtCanvas = GameObject.Find("Canvas").GetComponent<RectTransform>();
+        RectTransform rtCanvas = GameObject.Find("Canvas").GetComponent<RectTransform>();
         // Canvas units per screen pixel, e.g. an 1920-wide canvas on a 960-pixel screen gives 2.
-        fMag = m_rtCanvas.rect.width / Screen.width;
+        fMag = rtCanvas.rect.width / Screen.width;
         // Parks the label at an off-screen point until first use.
         MoveHitPos(-100f, -100f);
     }
