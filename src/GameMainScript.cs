@@ -341,8 +341,8 @@ public class GameMainScript : MonoBehaviour
 			}
 			else if (eGAME_STATE == GAME_STATE.START)
 			{
-				int nProcShooter = Singleton<GameUIShootPage>.Instance.Proc();
-				if (nProcShooter == 1)
+				int nProcShoot = Singleton<GameUIShootPage>.Instance.Proc();
+				if (nProcShoot == 1)
 				{
 					// The state is set to RESULT before the one-second wait, so input during the
 					// wait already goes to the result page and not to shooting.
@@ -351,14 +351,14 @@ public class GameMainScript : MonoBehaviour
 					Singleton<GameUIShootPage>.Instance.Close(false);
 					SingletonA<GameUIResultPage>.Instance.StartA(0);
 				}
-				else if (nProcShooter == 2)
+				else if (nProcShoot == 2)
 				{
 					eGAME_STATE = GAME_STATE.RESULT;
 					yield return new WaitForSeconds(1.0f);
 					Singleton<GameUIShootPage>.Instance.Close(false);
 					SingletonA<GameUIResultPage>.Instance.StartA(0);
 				}
-				else if (nProcShooter == 4)
+				else if (nProcShoot == 4)
 				{
 					eGAME_STATE = GAME_STATE.END;
 				}
