@@ -217,10 +217,10 @@ public class SerialManager : MonoBehaviour
         // 오류 코드 
         else if (keys.Contains("E1")) // 오류 코드
         {
-            int shared1 = (int)JObject.Parse(keys)["E1"];
+            int errorCode = (int)JObject.Parse(keys)["E1"];
 
             ReciveError er = new ReciveError();
-            er.ErrorCode = shared1;
+            er.ErrorCode = errorCode;
             listReciveError.Enqueue(er);
         }
 
@@ -231,9 +231,9 @@ public class SerialManager : MonoBehaviour
             // string passed to the keypad callback.
             keys = keys.Replace("{", "").Replace("}", "");
 
-            ReciveKeypad key1 = new ReciveKeypad();
-            key1.keys = keys;
-            listReciveKeypad.Enqueue(key1);
+            ReciveKeypad keypad = new ReciveKeypad();
+            keypad.keys = keys;
+            listReciveKeypad.Enqueue(keypad);
         }
     }
 
