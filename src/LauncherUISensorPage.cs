@@ -390,12 +390,10 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
         if (gameState != GAMESTATE.GAMESTATE_SHOOTING)
             return;
 
-        int a = 0;
         string bin = "";
 
-        // The condition is never false for small a. The loop ends only through the sensorMask <= 0
-        // break, after one pass per binary digit.
-        while (a < a + 1)
+        // The loop ends only through the sensorMask <= 0 break, after one pass per binary digit.
+        while (true)
         {
             if (sensorMask <= 0)
                 break;
