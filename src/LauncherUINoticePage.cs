@@ -563,19 +563,19 @@ public class LauncherUINoticePage : Singleton<LauncherUINoticePage>
     string strInstallCheckError = "IT CANNOT\nBE INSTALLED.";
 
     // Error Type  INSTALL_NETERROR 0 , INSTALL_REGIST_ERROR 1 , INSTALL_FLASH_ERROR 2
-    internal void ErrorMessage(int i ,string text =null)
+    internal void ErrorMessage(int errorType ,string text =null)
     {
         StartShow(false);
 
-        if (i == 0)
+        if (errorType == 0)
         {
             SetNoticeText(strNetUpdateError);
         }
-        else if (i == 1)
+        else if (errorType == 1)
         {
             SetNoticeText(strRegistrationCheckError);
         }
-        else if (i == 2)
+        else if (errorType == 2)
         {
             SetNoticeText(strInstallCheckError);
         }else{

@@ -4389,7 +4389,7 @@ public class PackageManager : Singleton<PackageManager>
         {
             Singleton<LauncherUINoticePage>.Instance.SetLastState(LauncherMainScript.eGAME_STATE);
             Singleton<LauncherUINoticePage>.Instance.ErrorMessage(
-            i : 4,
+            errorType : 4,
             text : "USB not recognized. Please reconnect the USB.\r\n\r\n\r\nUSB가 인식되지 않았습니다. USB를 다시 연결해주세요."
             );
             GameSettingPage.Instance.bIsUpdateCheck = false;
@@ -4406,7 +4406,7 @@ public class PackageManager : Singleton<PackageManager>
             {
                 Singleton<LauncherUINoticePage>.Instance.SetLastState(LauncherMainScript.eGAME_STATE);
                 Singleton<LauncherUINoticePage>.Instance.ErrorMessage(
-                i : 4,
+                errorType : 4,
                 text : "There are no update files. Please check the file.\r\n\r\n\r\n업데이트 파일이 없습니다. 파일을 확인해주세요."
                 );
                 GameSettingPage.Instance.bIsUpdateCheck = false;
