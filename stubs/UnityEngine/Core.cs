@@ -9,7 +9,6 @@ using System.Threading;
 namespace UnityEngine
 {
     public enum Space { World, Self }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class UnityException : Exception
     {
@@ -54,10 +53,10 @@ namespace UnityEngine
         public override int GetHashCode() => m_id;
 
         // ---- Instantiate ----
-        public static T Instantiate<T>(T original) where T : Object => (T)Stage.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Stage.Clone(original, parent, false, null, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Stage.Clone(original, null, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Stage.Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Stage.Clone(original, null, false, position, rotation);
+            (T)Stage.Clone(original, null, position, rotation);
 
         // ---- Destroy ----
         public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -178,11 +177,10 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver, false);
-        void SendMessage(string methodName, object value, SendMessageOptions options, bool hasArg)
+        public void SendMessage(string methodName)
         {
             foreach (var mb in m_components.OfType<MonoBehaviour>().ToArray())
-                if (!mb.m_destroyed) Stage.Call(mb, methodName, hasArg, value);
+                if (!mb.m_destroyed) Stage.Call(mb, methodName);
         }
 
         // ---- statics ----

@@ -419,7 +419,7 @@ namespace UnityEngine
         }
 
         // ------------------------------------------------------------------ instantiate
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion? rot)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.m_gameObject;
@@ -438,7 +438,6 @@ namespace UnityEngine
             if (parent is null || parent.m_destroyed) { clone.m_asset = false; s_roots.Add(t); }
             else t.AttachTo(parent);
             if (pos.HasValue) { t.position = pos.Value; t.rotation = rot ?? Quaternion.identity; }
-            else if (worldStays && t.m_parent != null) t.position = src.m_transform.position;
             RefreshTree(clone);
             return (Object)map[original];
         }

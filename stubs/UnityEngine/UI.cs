@@ -278,8 +278,7 @@ namespace UnityEngine.EventSystems
             ProcessTouchEvents();
             ProcessMouseEvent();
         }
-        protected void ProcessMouseEvent() => ProcessMouseEvent(0);
-        protected void ProcessMouseEvent(int id) =>
+        protected void ProcessMouseEvent() =>
             ProcessPointer(kMouseLeftId, Input.mousePosition, Input.GetMouseButtonDown(0), Input.GetMouseButtonUp(0));
         protected bool ProcessTouchEvents()
         {

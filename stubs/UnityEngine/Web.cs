@@ -46,9 +46,9 @@ namespace UnityEngine.Networking
     public abstract class DownloadHandler : IDisposable
     {
         internal volatile bool m_done;
-        internal virtual void Begin(long? length) { }
+        internal virtual void Begin() { }
         internal abstract void Receive(byte[] buffer, int count);
-        internal virtual void Complete(bool ok) { m_done = true; }
+        internal virtual void Complete() { m_done = true; }
         public bool isDone => m_done;
         public virtual byte[] data => null;
         public virtual string text { get { var d = data; return d == null ? null : Decode(d); } }
@@ -89,17 +89,17 @@ namespace UnityEngine.Networking
         FileStream m_file;
         public DownloadHandlerFile(string path) : this(path, false) { }
         public DownloadHandlerFile(string path, bool append) { m_path = path; m_append = append; }
-        internal override void Begin(long? length)
+        internal override void Begin()
         {
             string dir = Path.GetDirectoryName(m_path);
             if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
             m_file = new FileStream(m_path, m_append ? FileMode.Append : FileMode.Create, FileAccess.Write);
         }
         internal override void Receive(byte[] buffer, int count) => m_file?.Write(buffer, 0, count);
-        internal override void Complete(bool ok)
+        internal override void Complete()
         {
             m_file?.Dispose(); m_file = null;
-            base.Complete(ok);
+            base.Complete();
         }
         public override string text => null;
         public override void Dispose() { m_file?.Dispose(); m_file = null; }
@@ -229,7 +229,7 @@ namespace UnityEngine.Networking
                         responseCode = (long)resp.StatusCode;
                         m_expected = resp.Content.Headers.ContentLength ?? -1;
                         var dh = downloadHandler;
-                        dh?.Begin(m_expected >= 0 ? m_expected : (long?)null);
+                        dh?.Begin();
                         using (var s = await resp.Content.ReadAsStreamAsync().ConfigureAwait(false))
                         {
                             var buf = new byte[81920];
@@ -241,7 +241,7 @@ namespace UnityEngine.Networking
                             }
                         }
                         bool ok = responseCode < 400;
-                        dh?.Complete(ok);
+                        dh?.Complete();
                         if (ok) Finish(Result.Success, null);
                         else Finish(Result.ProtocolError, $"HTTP/1.1 {responseCode} {resp.ReasonPhrase}");
                     }
@@ -258,7 +258,7 @@ namespace UnityEngine.Networking
         }
         void Fail(Result r, string err)
         {
-            try { downloadHandler?.Complete(false); } catch (Exception) { }
+            try { downloadHandler?.Complete(); } catch (Exception) { }
             Finish(r, err);
         }
         void Finish(Result r, string err)
