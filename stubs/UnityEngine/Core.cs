@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 
 namespace UnityEngine
@@ -156,7 +155,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            if (m_destroyed) throw new MissingReferenceException($"The object of type 'GameObject' has been destroyed.");
+            if (m_destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed.");
             if (typeof(Transform).IsAssignableFrom(type)) return m_transform;
             if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
             {

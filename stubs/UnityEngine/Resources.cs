@@ -158,7 +158,6 @@ namespace UnityEngine
         {
             var t = new Texture2D(100, 100) { name = name };
             if (file != null) try { t.LoadImage(File.ReadAllBytes(file)); } catch (Exception) { }
-            t.name = name;
             return t;
         }
 
@@ -231,9 +230,7 @@ namespace UnityEngine
         internal static Sprite Placeholder(string name, string file)
         {
             var t = Texture2D.Placeholder(name, file);
-            var s = Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
-            s.name = name;
-            return s;
+            return Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
         }
     }
 }

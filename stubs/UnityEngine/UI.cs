@@ -317,7 +317,7 @@ namespace UnityEngine.UI
             if (go.m_destroyed || !go.m_activeSelf) return;
             if (go.Existing(typeof(CanvasGroup)) is CanvasGroup cg && cg.enabled && !cg.blocksRaycasts) return;
             foreach (var c in go.m_components)
-                if (c is Graphic g && !g.m_destroyed && g.enabled && g.raycastTarget && ((RectTransform)go.transform).WorldRect.Contains(p))
+                if (c is Graphic g && !g.m_destroyed && g.enabled && g.raycastTarget && go.m_transform.WorldRect.Contains(p))
                 { hits.Add(g); break; }
             foreach (var ch in go.m_transform.m_children.ToArray()) Collect(ch.gameObject, p, hits);
         }
