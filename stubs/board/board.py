@@ -172,7 +172,7 @@ class Board:
                 return "ok"
         except ValueError:
             return "error: not a number: " + " ".join(args)
-        return "error: unknown command: " + text.strip()
+        return "error: unknown command: " + text
 
 
 class Control(socketserver.StreamRequestHandler):
