@@ -23,7 +23,7 @@ public class GameTests
     static string Scores(string screen) =>
         string.Join(":", Regex.Matches(screen, @"Player\dScoreText ""(-?\d+)""").Cast<Match>().Select(m => m.Groups[1].Value));
 
-    // ------------------------------------------------------------------ the issue's jobs
+    // ------------------------------------------------------------------ the jobs
 
     [Fact]
     public void Ready_page_selection_moves_S_starts_a_match_and_Home_leaves()

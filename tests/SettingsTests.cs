@@ -29,7 +29,7 @@ public class SettingsTests
 
     static string Value(string screen, string row) => Regex.Match(screen, row + @"\n(?:\s+.*\n)*?\s+Value Text ""(\d+)""").Groups[1].Value;
 
-    // ------------------------------------------------------------------ the issue's jobs
+    // ------------------------------------------------------------------ the jobs
 
     [Fact]
     public void Settings_rows_change_on_screen_and_as_sound_SAVE_keeps_them_over_a_restart_and_EXIT_quits_the_launcher_only()
