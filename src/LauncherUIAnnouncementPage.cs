@@ -300,9 +300,11 @@ public class LauncherUIAnnouncementPage : Singleton<LauncherUIAnnouncementPage>
 
         Init_List();
 
-        // Back stops every routine in the middle of its request; the requests are disposed here.
+        // Back stops every routine in the middle of its request; the requests are disposed here,
+        // and the list is emptied so that the next opening keeps only its own.
         for (int ii = 0; ii < co_NoticeTexture_Internet_Check_List.Count; ii++)
             ((System.IDisposable)co_NoticeTexture_Internet_Check_List[ii]).Dispose();
+        co_NoticeTexture_Internet_Check_List.Clear();
         if (co_NoticeTexture_WebRequest != null)
             ((System.IDisposable)co_NoticeTexture_WebRequest).Dispose();
 
